@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// This importer component declares no fields or methods.
+/// </summary>
+public class LevelImporter : MonoBehaviour {
+	
+}
