@@ -15,6 +15,7 @@ public class Action {
 		FALL = 3,
 		FALL_TO_DEATH = 4,
 		TELEPORT = 5,
-		MISC = 6
+		MISC = 6,
+		CLIMB = 7
 	}
 }

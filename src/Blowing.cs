@@ -195,7 +195,7 @@ public class Blowing : Actor, IActorMovementListener, IWindListener {
 										if (actor.isSolid) {
 												// Players do not stop the column; other solid actors
 												// only do when directly above the part.
-												if (actor.type == SceneObject.Type.HATE || actor.type == SceneObject.Type.TEAMMATE) {
+												if (actor.type == SceneObject.Type.HATE || actor.type == SceneObject.Type.LOVE) {
 														// nothing, the wind goes through players
 												} else if (distance <= GameManager.TILE_SIZE) {
 														// but only if next to each other, not in distance
@@ -242,7 +242,7 @@ public class Blowing : Actor, IActorMovementListener, IWindListener {
 						SceneObject sceneObject = hit.collider.gameObject.GetComponent<SceneObject>();
 						if (sceneObject != null && sceneObject.isSolid) {
 								if (actor != null) {
-										if (actor.type == SceneObject.Type.HATE || actor.type == SceneObject.Type.TEAMMATE) {
+										if (actor.type == SceneObject.Type.HATE || actor.type == SceneObject.Type.LOVE) {
 												currentPlayersInBlow = getActorsInBlow();
 												if (currentPlayersInBlow < maxAllowedPlayersInBlow) {
 														return true; 
@@ -278,11 +278,11 @@ public class Blowing : Actor, IActorMovementListener, IWindListener {
 								Actor actor = hitTwo.collider.gameObject.GetComponent<Actor>();
 								SceneObject sceneObject = hitTwo.collider.gameObject.GetComponent<SceneObject>();
 								if (sceneObject != null && sceneObject.isSolid && actor != null) {
-										if (actor.type == SceneObject.Type.HATE || actor.type == SceneObject.Type.TEAMMATE) {
+										if (actor.type == SceneObject.Type.HATE || actor.type == SceneObject.Type.LOVE) {
 												playersCount++;
 												upWard = true;
 										}
-										if (actor.type != SceneObject.Type.HATE && actor.type != SceneObject.Type.TEAMMATE) {
+										if (actor.type != SceneObject.Type.HATE && actor.type != SceneObject.Type.LOVE) {
 												// Any non-player solid in the stack adds 10, which
 												// always exceeds the allowed player count.
 												playersCount = playersCount + 10;
@@ -301,7 +301,7 @@ public class Blowing : Actor, IActorMovementListener, IWindListener {
 		#region IWindListener
 		public void addActor(Actor actor) {
 				bool blockRestart = false;
-				if (actor.type == SceneObject.Type.HATE || actor.type == SceneObject.Type.TEAMMATE) {
+				if (actor.type == SceneObject.Type.HATE || actor.type == SceneObject.Type.LOVE) {
 						currentPlayersInBlow++;
 				} else {
 						// A non-player entering the wind always blocks it.

@@ -118,7 +118,8 @@ public class GameManager : MonoBehaviour, IActorMovementListener, InputListener
     public enum GameState
     {
         MENU,
-        INGAME
+        INGAME,
+        LOADING
     }
 
     public enum LevelState
@@ -171,7 +172,7 @@ public class GameManager : MonoBehaviour, IActorMovementListener, InputListener
     }
 
     /// <summary>
-    /// A HERO is preferred as the first controlled actor; otherwise the first actor found is used.
+    /// A HATE actor is preferred as the first controlled actor; otherwise the first actor found is used.
     /// With no controllable actors, player keeps its previous value.
     /// </summary>
     public void initCurrentActor()
@@ -182,7 +183,7 @@ public class GameManager : MonoBehaviour, IActorMovementListener, InputListener
         {
             foreach (Actor playAbleActor in this.playAbleActorList)
             {
-                if (playAbleActor.type == Actor.Type.HERO)
+                if (playAbleActor.type == SceneObject.Type.HATE)
                 {
                     this.switchPlayerActor(playAbleActor);
                     return;

@@ -4,7 +4,7 @@ using System.Xml;
 
 public class LevelSelection : MenuBase,InputListener, MenuListener, Pager.PagerListener
 {
-	public static string PREF_UNLOCKED_LEVEL_COUNT;
+	public static string PREF_UNLOCKED_LEVEL_COUNT = "PREF_UNLOCKED_LEVEL_COUNT";
 	public static int	SELECTOR_PAGE_ITEM_COUNT = 10;
 	public static int SELECTOR_PAGE_COLUMNS = 5;
 	

@@ -61,7 +61,7 @@ public class Magic : Actor {
 				if (actor.type == SceneObject.Type.HATE) {
 						return false;
 				}
-				if (actor.type == SceneObject.Type.TEAMMATE) {
+				if (actor.type == SceneObject.Type.LOVE) {
 						return false;
 				}
 				return true;

@@ -53,8 +53,8 @@ public class MenuManager : MonoBehaviour, GameStateListener, InputListener {
 		menuList[(int)Menu.MENU_CREDITS] 	= FindObjectOfType(typeof(MenuCredits)) as MenuCredits;
 		
 		
-		// currentMenu already defaults to MENU_MAIN, so this returns early and sets no input
-		// listener until another menu is chosen.
+		// currentMenu already defaults to MENU_MAIN; as no input listener is set yet, this still
+		// sets it and hides the other menus.
 		SetCurrentMenu(Menu.MENU_MAIN, false);
 	}
 	
@@ -66,7 +66,7 @@ public class MenuManager : MonoBehaviour, GameStateListener, InputListener {
 	public void SetCurrentMenu(Menu menu, bool triggerMenuEvent = true){
 		
 		// Selecting the visible menu again does nothing, so no pause or resume event fires.
-		if(menu == currentMenu) return;
+		if(menu == currentMenu && currentInputListener != null) return;
 		
 		// The outgoing menu is paused before currentMenu changes, so it is the old menu that
 		// recycles.
@@ -88,8 +88,8 @@ public class MenuManager : MonoBehaviour, GameStateListener, InputListener {
 		}
 		
 		// The new menu is resumed only while in the menu state; during play it waits for
-		// OnGameStateChanged(INMENU).
-		if(GM.currentGameState == GameManager.GameState.INMENU && triggerMenuEvent){
+		// OnGameStateChanged(MENU).
+		if(GM.currentGameState == GameManager.GameState.MENU && triggerMenuEvent){
 			((MenuListener) menuList[(int)currentMenu]).OnMenuResume(true);
 		}
 		
@@ -176,7 +176,7 @@ public class MenuManager : MonoBehaviour, GameStateListener, InputListener {
 		
 		switch(gameState){
 			
-			case GameManager.GameState.INMENU:					
+			case GameManager.GameState.MENU:					
 				
 				// Menu input is only received while in menus; when gameplay starts this manager
 				// unregisters and pauses the visible menu.
