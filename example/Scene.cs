@@ -206,12 +206,13 @@ public static partial class Scene
 		levelSelection.audioClipSlidePage = Sound("slide_page");
 		levelSelection.audioClipJiggle = Sound("jiggle");
 
-		MenuLoading loading = Menu<MenuLoading>("MenuLoading");
-		Button("MENU_LOADING_LOAD", GUIButton.Type.MENU_LOADING_LOAD, loading.transform, 0.5f, 0.2f);
-		Button("MENU_LOADING_CONTINUE", GUIButton.Type.MENU_LOADING_CONTINUE, loading.transform, 0.5f, 0.2f);
-		Text("Title", loading.transform, new Vector3(540, 600, 0), menuLayer);
-		Text("Description", loading.transform, new Vector3(540, 450, 0), menuLayer);
-		loading.audioClipButtonSlideIn = Sound("slide_in");
+		// The buttons come first, so that their Start runs before the menu's Start hides one of them.
+		GameObject loadingMenu = Obj("MenuLoading", null, Vector3.zero, menuLayer);
+		Button("MENU_LOADING_LOAD", GUIButton.Type.MENU_LOADING_LOAD, loadingMenu.transform, 0.5f, 0.2f);
+		Button("MENU_LOADING_CONTINUE", GUIButton.Type.MENU_LOADING_CONTINUE, loadingMenu.transform, 0.5f, 0.2f);
+		Text("Title", loadingMenu.transform, new Vector3(540, 600, 0), menuLayer);
+		Text("Description", loadingMenu.transform, new Vector3(540, 450, 0), menuLayer);
+		loadingMenu.AddComponent<MenuLoading>().audioClipButtonSlideIn = Sound("slide_in");
 
 		MenuPause pause = Menu<MenuPause>("MenuPause");
 		SoundButton(pause.transform, 0.1f, 0.12f);

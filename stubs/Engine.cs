@@ -335,6 +335,7 @@ namespace UnityEngine
 				destroyQueue.RemoveAt(0);
 				if (obj.destroyed) continue;
 				GameObject go = obj as GameObject;
+				Transform parent = go != null ? go.transform.parentTransform : null;
 				List<Component> gone = go != null ? Tree(go) : new List<Component> { (Component)obj };
 				foreach (Component c in gone) Disable(c);
 				foreach (Component c in gone) if (c.awoken && !c.destroyed) { Call(c, "OnDestroy"); }
@@ -347,7 +348,7 @@ namespace UnityEngine
 				if (go != null)
 				{
 					foreach (Component c in gone) { c.gameObject.destroyed = true; objects.Remove(c.gameObject); }
-					if (go.transform.parentTransform != null) go.transform.parentTransform.children.Remove(go.transform);
+					if (parent != null) parent.children.RemoveAll(t => t.gameObject == go);
 				}
 			}
 			components.RemoveAll(c => c.destroyed);
