@@ -195,14 +195,14 @@ public static partial class Scene
 			tutorial.pagePrefabList.Add(page);
 		}
 		Indicator(tutorial.transform, MenuManager.Menu.MENU_TUTORIAL);
-		Button("MENU_BACK", GUIButton.Type.MENU_BACK, tutorial.transform, 0.08f, 0.9f);
+		Button("MENU_BACK", GUIButton.Type.MENU_BACK, tutorial.transform, 0.08f, 0.75f);
 		tutorial.audioClipSlidePage = Sound("slide_page");
 
 		LevelSelection levelSelection = Menu<LevelSelection>("LevelSelection");
 		levelSelection.xmlFile = Resources.Load("levels", typeof(TextAsset)) as TextAsset;
 		levelSelection.selectorPrefab = SelectorPrefab();
 		Indicator(levelSelection.transform, MenuManager.Menu.MENU_LS);
-		Button("MENU_BACK", GUIButton.Type.MENU_BACK, levelSelection.transform, 0.08f, 0.9f);
+		Button("MENU_BACK", GUIButton.Type.MENU_BACK, levelSelection.transform, 0.08f, 0.75f);
 		levelSelection.audioClipSlidePage = Sound("slide_page");
 		levelSelection.audioClipJiggle = Sound("jiggle");
 
@@ -235,7 +235,7 @@ public static partial class Scene
 		Button("INGAME_PAUSE", GUIButton.Type.INGAME_PAUSE, ingame.transform, 0.94f, 0.9f, LAYER_INGAME_GUI);
 		Button("INGAME_UNDO", GUIButton.Type.INGAME_UNDO, ingame.transform, 0.06f, 0.1f, LAYER_INGAME_GUI);
 		Button("INGAME_SWITCH", GUIButton.Type.INGAME_SWITCH, ingame.transform, 0.94f, 0.1f, LAYER_INGAME_GUI);
-		Button("INGAME_ZOOM", GUIButton.Type.INGAME_ZOOM, ingame.transform, 0.06f, 0.9f, LAYER_INGAME_GUI);
+		Button("INGAME_ZOOM", GUIButton.Type.INGAME_ZOOM, ingame.transform, 0.06f, 0.75f, LAYER_INGAME_GUI);
 
 		// 8. development objects
 		BuildDevelopmentObjects(LevelPrefabs());

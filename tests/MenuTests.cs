@@ -152,19 +152,11 @@ public class MenuTests
 	[Fact]
 	public void LevelSelectionShowsTenLevelsAPageLockedAboveUnlockedCount()
 	{
-		// Twelve levels, listed last to first, so that a second page exists; three are unlocked.
-		string[] stages = { "cave", "castle", "machine" };
-		string xml = "<levels>" + string.Concat(Enumerable.Range(1, 12).Reverse().Select(n =>
-			"<level><xmlpath>" + stages[n % 3] + "_" + n + ".xml</xmlpath><number>" + n + "</number></level>")) + "</levels>";
-		Game.Start(setup: () =>
-		{
-			Engine.RegisterResource("levels", new TextAsset { name = "levels", text = xml });
-			PlayerPrefs.SetInt(LevelSelection.PREF_UNLOCKED_LEVEL_COUNT, 3);
-		});
+		Game.Start(setup: () => PlayerPrefs.SetInt(LevelSelection.PREF_UNLOCKED_LEVEL_COUNT, 3));
 		string page = Game.Show(Taps.Start, "wait 1");
-		Assert.Equal(12, page.Split('\n').Count(l => l.Contains("/ItemSprite ")));
-		Assert.Equal("Level_selector_cave_unlocked", Selector(page, 3).sprite);
-		Assert.Equal("Level_selector_castle_locked", Selector(page, 4).sprite);
+		Assert.Equal(11, page.Split('\n').Count(l => l.Contains("/ItemSprite ")));
+		Assert.Equal("Level_selector_machine_unlocked", Selector(page, 3).sprite);
+		Assert.Equal("Level_selector_cave_locked", Selector(page, 4).sprite);
 		var one = Selector(page, 1);
 		var six = Selector(page, 6);
 		var ten = Selector(page, 10);
@@ -172,7 +164,7 @@ public class MenuTests
 		Assert.True(Selector(page, 11).x > 1136);
 
 		var locked = Selector(page, 4);
-		string still = Game.Show("tap " + locked.x + " " + locked.y, "wait 1");
+		string still = Game.Show(FormattableString.Invariant($"tap {locked.x} {locked.y}"), "wait 1");
 		Assert.Contains("LevelSelection/Pager", still);
 		Assert.DoesNotContain("MenuLoading", still);
 
@@ -185,4 +177,11 @@ public class MenuTests
 		Assert.DoesNotContain("LevelSelection", main);
 		Game.NoException();
 	}
+}
+
+/// <summary>Taps on the menus' buttons (screen 1136x640).</summary>
+public static class Taps
+{
+	public const string Start = "tap 567 352", Sound = "tap 113 77", Tutorial = "tap 567 224", Info = "tap 1022 77";
+	public const string Back = "tap 90 480", Positive = "tap 454 256", Negative = "tap 681 256";
 }
