@@ -25,11 +25,11 @@ public static partial class Scene
 		{ "castle_01", new string[] {
 			".H.s.Lm.....",
 			"R###########" } },
-		// a wind column under a ceiling, for two players
+		// a wind column under a ceiling, for two players, and a lazy actor on a ledge beside it
 		{ "machine_01", new string[] {
 			"...#####....",
-			"............",
-			"............",
+			".....z......",
+			".....#......",
 			"............",
 			"............",
 			"............",
@@ -148,7 +148,7 @@ public static partial class Scene
 		player.controlable = player.canWalk = player.canJump = player.canTalk = player.canFinishLevel = player.canFly = true;
 		player.canListen = false;
 		player.walkSoundList = new AudioClip[] { Sound(type.ToString().ToLower() + "_step") };
-		GameObject talk = Prefab(talkType.ToString());
+		GameObject talk = Prefab(talkType.ToString(), GameManager.LAYER_UNSOLID);
 		Sprite(talk, Clip("fly")).width = 30;
 		Talk script = talk.AddComponent<Talk>();
 		script.talkType = talkType;

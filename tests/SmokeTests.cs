@@ -6,10 +6,10 @@ public class SmokeTests
 	[Fact]
 	public void Level1Walk()
 	{
-		Level.Start(1);
-		Assert.Equal(new Vector2(3, 3), Level.TileOf(SceneObject.Type.HATE));
-		Level.TapTile(16, 4);
+		Play.Start(1);
+		Assert.Equal(new Vector2(3, 3), Play.TileOf(SceneObject.Type.HATE));
+		Play.TapTile(16, 4);
 		Game.Do("wait 8");
-		Assert.Equal(new Vector2(11, 4), Level.TileOf(SceneObject.Type.HATE));
+		Assert.Equal(new Vector2(11, 4), Play.TileOf(SceneObject.Type.HATE));
 	}
 }

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>Plays a level of the example's scene: taps on tiles where the main camera shows them.</summary>
-public static class Level
+public static class Play
 {
 	public static Camera Camera(int index) { return Game.Find<CameraManager>().GetCamera(index); }
 
