@@ -21,10 +21,10 @@ public class ActorTests
 		Assert.InRange(Play.TileOf(SceneObject.Type.AMBITIOUS).x, 10, 13);
 		Game.Screen();
 		Game.Do("tap 68 64"); // INGAME_UNDO rect=(1, 30, 135, 68)
-		Assert.Contains("undo_failed", Sounds(Game.Screen()));
+		Assert.Contains("undo_failed", Game.Sounds(Game.Screen()));
 		Game.Do("wait 4");
 		Assert.Equal(new Vector2(9, 2), Play.TileOf(SceneObject.Type.AMBITIOUS));
-		NoException();
+		Game.NoException();
 	}
 
 	// job 16: hate talk from HATE (4,2) pushes the Magic (2,2) left into the Lazy (1,2): the Lazy
@@ -37,8 +37,8 @@ public class ActorTests
 		Game.Do("wait 3");
 		Assert.Equal(new Vector2(1, 2), Play.TileOf(SceneObject.Type.MAGIC));
 		Assert.True(Game.Find<Lazy>().isDisappeared());
-		Assert.Contains("magic", Sounds(Game.Screen()));
-		NoException();
+		Assert.Contains("magic", Game.Sounds(Game.Screen()));
+		Game.NoException();
 	}
 
 	// job 16: castle_01: LOVE (6,2) steps left, love talk makes the Magic (7,2) step one tile after it;
@@ -59,8 +59,8 @@ public class ActorTests
 		Game.Do("wait 3");
 		Assert.Equal(new Vector2(6, 2), Play.TileOf(SceneObject.Type.MAGIC));
 		Assert.Equal(new Vector2(5, 2), Play.TileOf(LOVE));
-		Assert.DoesNotContain("magic", Sounds(Game.Screen()));
-		NoException();
+		Assert.DoesNotContain("magic", Game.Sounds(Game.Screen()));
+		Game.NoException();
 	}
 
 	// job 17: cave_02's Breakable (6,2) reacts to HATE_TALK only: LOVE's talk leaves it solid, HATE's
@@ -83,7 +83,7 @@ public class ActorTests
 		Play.TapTile(6, 2);
 		Game.Do("wait 3");
 		Assert.Equal(new Vector2(6, 2), Play.TileOf(HATE));
-		NoException();
+		Game.NoException();
 	}
 
 	// job 18: machine_01: hate talk moves the fan (5,2) to (6,2) and the wind follows up to the
@@ -109,7 +109,7 @@ public class ActorTests
 		Game.Do("wait 3");
 		Assert.Equal(new Vector2(4, 2), Play.TileOf(LOVE));
 		Assert.Equal("6,3 6,4 6,5", WindTiles());
-		NoException();
+		Game.NoException();
 	}
 
 	// job 18: LOVE's talk pulls the lazy actor off its ledge into the wind: an actor that is no player
@@ -124,7 +124,7 @@ public class ActorTests
 		Game.Do("wait 4");
 		Assert.Equal(new Vector2(5, 3), Play.TileOf(SceneObject.Type.LAZY));
 		Assert.Equal("", WindTiles());
-		NoException();
+		Game.NoException();
 	}
 
 	// job 19: HATE at the cliff (11,4) talks to the Teleport (18,2): a beam line runs from it to HATE,
@@ -148,7 +148,7 @@ public class ActorTests
 		Assert.Equal(new Vector2(18, 2), Play.TileOf(HATE));
 		Assert.Equal(new Vector2(11, 4), Play.TileOf(SceneObject.Type.TELEPORT));
 		Assert.Empty(BeamParts());
-		NoException();
+		Game.NoException();
 	}
 
 	// job 24: HATE drops from the cliff onto the red button (12,1): camera out, input off, every beam
@@ -167,11 +167,11 @@ public class ActorTests
 		Assert.False(cameras.isInputEnabled);
 		Game.Do("wait 6");
 		string screen = Game.Screen();
-		Assert.Contains("red_button, zoom_out, beam, beam, beam", Sounds(screen));
+		Assert.Contains("red_button, zoom_out, beam, beam, beam", Game.Sounds(screen));
 		Assert.Contains("MenuLoading/Title \"Level 2\"", screen);
 		Assert.Contains("MenuLoading/MENU_LOADING_CONTINUE", screen);
 		Assert.Equal(2, PlayerPrefs.GetInt(LevelSelection.PREF_UNLOCKED_LEVEL_COUNT));
-		NoException();
+		Game.NoException();
 	}
 
 	// job 24: with the credits special the red button of level 5 leads to the main menu, level removed,
@@ -188,12 +188,12 @@ public class ActorTests
 		Assert.DoesNotContain("MenuLoading", screen);
 		Assert.Null(Game.Find<LevelImporter>());
 		Assert.Equal(5, PlayerPrefs.GetInt(LevelSelection.PREF_UNLOCKED_LEVEL_COUNT));
-		PlayFromMainMenu(5);
+		Play.FromMainMenu(5);
 		Play.TapTile(5, 2);
 		Game.Do("wait 8");
 		Assert.Contains("MenuLoading/Title \"Level 6\"", Game.Screen());
 		Assert.Equal(6, PlayerPrefs.GetInt(LevelSelection.PREF_UNLOCKED_LEVEL_COUNT));
-		NoException();
+		Game.NoException();
 	}
 
 	// jobs 24 and 25: the red button of the last level (11) shows the credits; they scroll up, and 3 s
@@ -211,7 +211,7 @@ public class ActorTests
 		string screen = Game.Screen();
 		Assert.DoesNotContain("MenuCredits", screen);
 		Assert.Contains("MenuMain/MENU_START", screen);
-		NoException();
+		Game.NoException();
 	}
 
 	// job 25: a tap anywhere but the easter egg leaves the credits at once, with a click
@@ -224,8 +224,8 @@ public class ActorTests
 		string screen = Game.Screen();
 		Assert.DoesNotContain("MenuCredits", screen);
 		Assert.Contains("MenuMain/MENU_START", screen);
-		Assert.Contains("click", Sounds(screen));
-		NoException();
+		Assert.Contains("click", Game.Sounds(screen));
+		Game.NoException();
 	}
 
 	// job 29: "Load next Level" (GUI rect 200,10,200,50; tapped at its top, clear of the movie button)
@@ -248,7 +248,7 @@ public class ActorTests
 		Play.TapTile(4, 2);
 		Game.Do("wait 2");
 		Assert.Equal(new Vector2(4, 2), Play.TileOf(HATE));
-		NoException();
+		Game.NoException();
 	}
 
 	/// <summary>Plays level 11 (the last) up to its red button and waits until the credits show; returns
@@ -262,14 +262,6 @@ public class ActorTests
 		return Time.time;
 	}
 
-	/// <summary>Play.Start's steps without a new run: start, the level, continue.</summary>
-	static void PlayFromMainMenu(int number)
-	{
-		Game.Do("tap 567 352", "wait 1");
-		Play.TapLevel(number);
-		Game.Do("wait 2.5", "tap 567 128", "wait 4");
-	}
-
 	static string WindTiles()
 	{
 		GameManager gm = Game.Find<GameManager>();
@@ -281,15 +273,5 @@ public class ActorTests
 	{
 		return Object.FindObjectsOfType(typeof(exSprite)).Cast<exSprite>()
 			.Where(s => s.gameObject.name == "BeamLinePart(Clone)").Select(s => s.transform).ToArray();
-	}
-
-	static string Sounds(string screen)
-	{
-		return screen.Split('\n').First(l => l.StartsWith("sounds:"));
-	}
-
-	static void NoException()
-	{
-		Assert.DoesNotContain(Engine.console, l => l.Contains("Exception"));
 	}
 }

@@ -152,7 +152,7 @@ public class MenuTests
 	[Fact]
 	public void LevelSelectionShowsTenLevelsAPageLockedAboveUnlockedCount()
 	{
-		Game.Start(setup: () => PlayerPrefs.SetInt(LevelSelection.PREF_UNLOCKED_LEVEL_COUNT, 3));
+		Play.New(3);
 		string page = Game.Show(Taps.Start, "wait 1");
 		Assert.Equal(11, page.Split('\n').Count(l => l.Contains("/ItemSprite ")));
 		Assert.Equal("Level_selector_machine_unlocked", Selector(page, 3).sprite);

@@ -22,13 +22,25 @@ public static class Play
 		Tap(Camera(CameraManager.CAMERA_MENU), selector.transform.position);
 	}
 
-	/// <summary>From the main menu: start, pick the level, wait for loading, continue, wait for the beams.</summary>
-	public static void Start(int number)
+	/// <summary>A new run with the count of unlocked levels stored.</summary>
+	public static void New(int unlocked)
 	{
-		Game.Start(setup: () => PlayerPrefs.SetInt(LevelSelection.PREF_UNLOCKED_LEVEL_COUNT, number));
+		Game.Start(setup: () => PlayerPrefs.SetInt(LevelSelection.PREF_UNLOCKED_LEVEL_COUNT, unlocked));
+	}
+
+	/// <summary>From the main menu: start, pick the level, wait for loading, continue, wait for the beams.</summary>
+	public static void FromMainMenu(int number)
+	{
 		Game.Do("tap 567 352", "wait 1");
 		TapLevel(number);
 		Game.Do("wait 2.5", "tap 567 128", "wait 4");
+	}
+
+	/// <summary>A new run with the level unlocked, played from the main menu.</summary>
+	public static void Start(int number)
+	{
+		New(number);
+		FromMainMenu(number);
 	}
 
 	/// <summary>The tile of the first actor of a type.</summary>

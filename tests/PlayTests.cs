@@ -12,22 +12,16 @@ public class PlayTests
 
 	static GameManager GM { get { return Game.Find<GameManager>(); } }
 
-	static string Line(string screen, string text) { return screen.Split('\n').FirstOrDefault(l => l.Contains(text)) ?? ""; }
-
-	static string Sounds(string screen) { return Line(screen, "sounds:").Substring("sounds:".Length).Trim(); }
-
 	static Vector2 SelectorTile() { return GM.getTileCoords(GM.GetCursorPos()); }
 
 	static Vector2 V(float x, float y) { return new Vector2(x, y); }
-
-	static void NoException() { Assert.DoesNotContain(Engine.console, l => l.Contains("Exception")); }
 
 	static bool Exists(SceneObject.Type type) { return Object.FindObjectsOfType(typeof(Actor)).Cast<Actor>().Any(a => a.type == type); }
 
 	/// <summary>The main menu's start button, then the level selection.</summary>
 	static void OpenLevelSelection(int unlocked)
 	{
-		Game.Start(setup: () => PlayerPrefs.SetInt(LevelSelection.PREF_UNLOCKED_LEVEL_COUNT, unlocked));
+		Play.New(unlocked);
 		Game.Do("tap 567 352", "wait 1");
 	}
 
@@ -45,7 +39,7 @@ public class PlayTests
 		Game.Do("wait 2.3");
 		string loaded = Game.Screen();
 		Assert.Contains("gui MenuLoading/MENU_LOADING_CONTINUE texture=btn_menu_loading_continue alpha=1 rect=(500, 94, 135, 68)", loaded);
-		Assert.Equal("slide_in", Sounds(loaded));
+		Assert.Equal("slide_in", Game.Sounds(loaded));
 		Assert.NotNull(Game.Find<LevelImporter>());
 		// The normal placeholders are replaced; the beam ones (LOVE, HATE, RED_BUTTON) wait for the start.
 		Assert.True(Exists(SceneObject.Type.LAZY) && Exists(SceneObject.Type.TELEPORT) && Game.Find<Cloud>() != null);
@@ -56,7 +50,7 @@ public class PlayTests
 		Assert.Equal(MenuManager.Menu.MENU_PAUSE, Game.Find<MenuManager>().currentMenu);
 		Assert.Equal(GameManager.GameState.INGAME, GM.currentGameState);
 		Assert.Contains("gui IngameGUI/INGAME_PAUSE", Game.Screen());
-		NoException();
+		Game.NoException();
 	}
 
 	[Fact]
@@ -73,14 +67,14 @@ public class PlayTests
 		Game.Do("wait 0.8");
 		string start = Game.Screen();
 		Assert.NotNull(Game.Find<RedButton>());
-		Assert.Equal("beam, beam, beam, zoom_in", Sounds(start));
+		Assert.Equal("beam, beam, beam, zoom_in", Game.Sounds(start));
 		Assert.Equal(V(3, 3), SelectorTile());
 		Assert.Matches(@"sprite GameManager/Selector\(Clone\) Selector\(Clone\) alpha=0\.\d+ at=\(177\.78, 177\.78\)", start);
 		Assert.Equal(new Vector3(639, 360, -1000), Play.Camera(CameraManager.CAMERA_MAIN).transform.position);
 		Assert.Contains("music cave_background playing", start);
 		Game.Do("wait 1");
 		Assert.Contains("sprite GameManager/Selector(Clone) Selector(Clone) alpha=1 ", Game.Screen());
-		NoException();
+		Game.NoException();
 	}
 
 	[Fact]
@@ -109,7 +103,7 @@ public class PlayTests
 		Game.Do("wait 2");
 		Assert.Equal(V(1, 3), Play.TileOf(SceneObject.Type.LOVE));
 		Assert.Equal(V(1, 3), SelectorTile());
-		NoException();
+		Game.NoException();
 	}
 
 	[Fact]
@@ -126,8 +120,8 @@ public class PlayTests
 		Game.Screen();
 		Game.Do(Switch, "wait 0.5");
 		Assert.Equal(V(3, 3), SelectorTile());
-		Assert.Equal("click", Sounds(Game.Screen()));
-		NoException();
+		Assert.Equal("click", Game.Sounds(Game.Screen()));
+		Game.NoException();
 	}
 
 	[Fact]
@@ -157,8 +151,8 @@ public class PlayTests
 		Assert.Null(Game.Find<Talk>());
 		string heard = Game.Screen();
 		Assert.Contains("SCARED(Clone) anim=go_down", heard);
-		Assert.Equal("scared_down", Sounds(heard));
-		NoException();
+		Assert.Equal("scared_down", Game.Sounds(heard));
+		Game.NoException();
 	}
 
 	[Fact]
@@ -179,7 +173,7 @@ public class PlayTests
 		Play.TapTile(16, 2);
 		Game.Do("wait 3");
 		Assert.Equal(V(15, 2), Play.TileOf(SceneObject.Type.LAZY));
-		NoException();
+		Game.NoException();
 	}
 
 	[Fact]
@@ -192,7 +186,7 @@ public class PlayTests
 		Scared scared = Game.Find<Scared>();
 		string down = Game.Screen();
 		Assert.Contains("SCARED(Clone) anim=go_down", down);
-		Assert.Equal("scared_down", Sounds(down));
+		Assert.Equal("scared_down", Game.Sounds(down));
 		Assert.False(scared.isSolid);
 		// LOVE walks through the freed tile and talks from the other side.
 		Game.Do(Switch, "wait 0.5");
@@ -204,9 +198,9 @@ public class PlayTests
 		Game.Do("wait 0.3");
 		string up = Game.Screen();
 		Assert.Contains("SCARED(Clone) anim=go_up", up);
-		Assert.Equal("scared_up", Sounds(up));
+		Assert.Equal("scared_up", Game.Sounds(up));
 		Assert.True(scared.isSolid);
-		NoException();
+		Game.NoException();
 	}
 
 	[Fact]
@@ -220,7 +214,7 @@ public class PlayTests
 		Assert.Equal(V(2, 3), Play.TileOf(SceneObject.Type.LOVE));
 		Game.Screen();
 		Game.Do(Undo, "wait 0.5");
-		Assert.Equal("undo_success", Sounds(Game.Screen()));
+		Assert.Equal("undo_success", Game.Sounds(Game.Screen()));
 		Assert.Equal(V(1, 3), Play.TileOf(SceneObject.Type.LOVE));
 		Assert.Equal(V(8, 3), Play.TileOf(SceneObject.Type.HATE));
 		Game.Do(Undo, "wait 0.5");
@@ -228,9 +222,9 @@ public class PlayTests
 		Assert.Equal(V(1, 3), Play.TileOf(SceneObject.Type.LOVE));
 		Game.Screen();
 		Game.Do(Undo, "wait 0.5");
-		Assert.Equal("undo_failed", Sounds(Game.Screen()));
+		Assert.Equal("undo_failed", Game.Sounds(Game.Screen()));
 		Assert.Equal(V(3, 3), Play.TileOf(SceneObject.Type.HATE));
-		NoException();
+		Game.NoException();
 	}
 
 	[Fact]
@@ -245,7 +239,7 @@ public class PlayTests
 		string paused = Game.Screen();
 		Assert.Contains("gui MenuPause/MENU_PAUSE_RESUME texture=btn_menu_pause_resume alpha=1 rect=(500, 414, 135, 68)", paused);
 		Assert.Contains("music castle_pause_music playing", paused);
-		Assert.Equal("click, click, slide_in", Sounds(paused));
+		Assert.Equal("click, click, slide_in", Game.Sounds(paused));
 		Game.Do(Resume, "wait 1");
 		string resumed = Game.Screen();
 		Assert.DoesNotContain("MenuPause", resumed);
@@ -263,7 +257,7 @@ public class PlayTests
 		Assert.Null(Game.Find<LevelImporter>());
 		Assert.Contains("LevelSelection/Pager/LevelSelector(Clone)", quit);
 		Assert.Contains("music menu_music playing", quit);
-		NoException();
+		Game.NoException();
 	}
 
 	[Fact]
@@ -279,7 +273,7 @@ public class PlayTests
 		Assert.Equal(new Vector3(680 - 60, 600 - 180, 50), parallax.position);
 		Game.Screen();
 		Game.Do(Zoom, "wait 0.2");
-		Assert.Equal("zoom_out", Sounds(Game.Screen()));
+		Assert.Equal("zoom_out", Game.Sounds(Game.Screen()));
 		Assert.Equal(720, camera.orthographicSize);
 		Assert.Equal(new Vector3(960, 720, -1000), camera.transform.position);
 		Assert.Equal(new Vector3(680, 600, 50), parallax.position);
@@ -292,11 +286,11 @@ public class PlayTests
 		Assert.Equal(new Vector3(960, 720, -1000), camera.transform.position);
 		Game.Screen();
 		Game.Do(Zoom, "wait 0.2");
-		Assert.Equal("zoom_in", Sounds(Game.Screen()));
+		Assert.Equal("zoom_in", Game.Sounds(Game.Screen()));
 		Assert.Equal(360, camera.orthographicSize);
 		Assert.Equal(new Vector3(639, 360, -1000), camera.transform.position);
 		Assert.Equal(new Vector3(680 - 160.5f, 600 - 180, 50), parallax.position);
-		NoException();
+		Game.NoException();
 	}
 
 	[Fact]
@@ -319,6 +313,6 @@ public class PlayTests
 			Assert.Equal(y, cloud.position.y);
 		}
 		Assert.True(wrapped);
-		NoException();
+		Game.NoException();
 	}
 }

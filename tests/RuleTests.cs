@@ -24,10 +24,6 @@ public class RuleTests
 	/// <summary>The tile where the actor's planned route to the tile ends.</summary>
 	static Vector2 Plan(Actor actor, float x, float y) { return GM.getTileCoords(actor.calculateMoveTo(T(x, y))); }
 
-	static int Lines(string text) { return Engine.console.Count(l => l.Contains(text)); }
-
-	static void NoException() { Assert.Equal(0, Lines("Exception")); }
-
 	/// <summary>Prints the screen: the music line and the one-shot sounds since the last print.</summary>
 	static (string music, string sounds) Audio()
 	{
@@ -45,14 +41,6 @@ public class RuleTests
 			Engine.SetTouch(new Vector2(xs[i], y), phase);
 			Engine.Step();
 		}
-	}
-
-	static void InLanguage(string lang, System.Action body)
-	{
-		string old = Environment.GetEnvironmentVariable("LANG");
-		Environment.SetEnvironmentVariable("LANG", lang);
-		try { body(); }
-		finally { Environment.SetEnvironmentVariable("LANG", old); }
 	}
 
 	/// <summary>Starts the game with the unlocked level count stored (none stored when null) and opens
@@ -116,13 +104,13 @@ public class RuleTests
 
 		gm.unreserveTile(held);
 		Assert.Same(teleport, gm.reserveTile(T(10, 6), teleport, false).reserver);
-		NoException();
+		Game.NoException();
 	}
 
 	[Fact]
 	public void LevelWaitsForNormalPlaceholdersThenInitWaitsForBeams()
 	{
-		Game.Start(setup: () => PlayerPrefs.SetInt(LevelSelection.PREF_UNLOCKED_LEVEL_COUNT, 2));
+		Play.New(2);
 		Game.Do(StartButton, "wait 1");
 		Play.TapLevel(2);
 		Engine.Step();
@@ -151,8 +139,8 @@ public class RuleTests
 		Assert.NotNull(Game.Find<RedButton>());
 		// init ran in the frame the last beam object came: the cursor is on the HATE player.
 		Assert.Equal(hate.transform.position, GM.GetCursorPos());
-		Assert.Equal(0, Lines("no playable actors"));
-		NoException();
+		Assert.Equal(0, Game.Count("no playable actors"));
+		Game.NoException();
 	}
 
 	[Fact]
@@ -195,7 +183,7 @@ public class RuleTests
 		Game.Do("wait 0.5");
 		Assert.False(gm.undo(1));
 		Assert.Equal(new Vector2(3, 3), Play.TileOf(SceneObject.Type.HATE));
-		NoException();
+		Game.NoException();
 	}
 
 	// ---------------------------------------------------------------- Actor
@@ -239,7 +227,7 @@ public class RuleTests
 		// A deep cliff as the first tile of an ordered move is stepped off.
 		hate.switchToPosition(T(11, 4), false);
 		Assert.Equal(new Vector2(12, 2), Plan(hate, 12, 2));
-		NoException();
+		Game.NoException();
 	}
 
 	// ---------------------------------------------------------------- LevelSelection
@@ -282,7 +270,7 @@ public class RuleTests
 		LevelSelection eleven = OpenLevelSelection(11);
 		Assert.Equal(1, PagerOf(eleven).GetCurrentPage());
 		Assert.False(eleven.GetSelectorByIndex(10).levelInfo.isLocked);
-		NoException();
+		Game.NoException();
 	}
 
 	// ---------------------------------------------------------------- Pager
@@ -319,7 +307,7 @@ public class RuleTests
 		Assert.Equal(1, pager.GetCurrentPage());
 		Game.Do("swipe 400 300 500 300", "wait 1");
 		Assert.Equal(0, pager.GetCurrentPage());
-		NoException();
+		Game.NoException();
 	}
 
 	// ---------------------------------------------------------------- AudioManager
@@ -327,7 +315,7 @@ public class RuleTests
 	[Fact]
 	public void MusicFollowsGameStateMenuAndLevelType()
 	{
-		Game.Start(setup: () => PlayerPrefs.SetInt(LevelSelection.PREF_UNLOCKED_LEVEL_COUNT, 2));
+		Play.New(2);
 		Game.Do(StartButton, "wait 1");
 		Assert.Equal("music menu_music playing", Audio().music);
 		Play.TapLevel(2);
@@ -343,10 +331,10 @@ public class RuleTests
 		Game.Do(Resume, "wait 1");
 		Assert.Equal(GameManager.GameState.INGAME, GM.currentGameState);
 		Assert.Equal("music castle_pause_music paused", Audio().music);
-		Assert.Equal(1, Lines("BackgroundSound for level type ICE could not be found"));
+		Assert.Equal(1, Game.Count("BackgroundSound for level type ICE could not be found"));
 		Game.Do(PauseButton, "wait 1");
 		Assert.Equal("music menu_music playing", Audio().music);
-		Assert.Equal(1, Lines("PauseMenueMusic for level type ICE"));
+		Assert.Equal(1, Game.Count("PauseMenueMusic for level type ICE"));
 
 		GM.setLevelType(GameManager.LevelType.CASTLE);
 		Game.Do(Resume, "wait 1");
@@ -357,7 +345,7 @@ public class RuleTests
 		Game.Do(Quit, "wait 1");
 		Assert.Equal(MenuManager.Menu.MENU_LS, Game.Find<MenuManager>().currentMenu);
 		Assert.Equal("music menu_music playing", Audio().music);
-		NoException();
+		Game.NoException();
 	}
 
 	[Fact]
@@ -386,7 +374,7 @@ public class RuleTests
 		Assert.Equal(("music cave_pause_music playing", ""), Audio());
 		Game.Do(Resume, "wait 1");
 		Assert.Equal(("music cave_background playing", "click, slide_out"), Audio());
-		NoException();
+		Game.NoException();
 	}
 
 	// ---------------------------------------------------------------- languages
@@ -404,34 +392,34 @@ public class RuleTests
 		Assert.Equal("Ein Puzzlespiel über Liebe und Hass. Danke fürs Spielen!", io.getText("info_text", new[] { de, en, extra }));
 		Assert.Equal("A puzzle game about love and hate. Thanks for playing!", io.getText("info_text", new[] { en, de, extra }));
 		Assert.Equal("Only here", io.getText("only_here", new[] { en, de, extra }));
-		Assert.Equal(0, Lines("Sprachtext"));
+		Assert.Equal(0, Game.Count("Sprachtext"));
 
 		Assert.Null(io.getText("no_such_text", new[] { en, extra }));
-		Assert.Equal(1, Lines("Sprachtext"));
-		Assert.Equal(1, Lines("Sprachtext no_such_text fehlt"));
-		NoException();
+		Assert.Equal(1, Game.Count("Sprachtext"));
+		Assert.Equal(1, Game.Count("Sprachtext no_such_text fehlt"));
+		Game.NoException();
 	}
 
 	[Fact]
 	public void LanguageHelperFallsBackWithoutLanguageFolder()
 	{
-		InLanguage("es_ES", () =>
+		Game.InLanguage("es_ES", () =>
 		{
 			Game.Start();
 			MultiLanguageHelper helper = Game.Find<MultiLanguageHelper>();
 			Assert.False(helper.isSystemLanguageSupported());
 			Assert.Equal("Values", helper.pathToLanguageFile);
 			Assert.Equal("A puzzle game about love and hate. Thanks for playing!", helper.getText("info_text"));
-			Assert.Equal(1, Lines("Es fehlt Sprachdatei 0 (strings) erkannte Sprache: ES"));
+			Assert.Equal(1, Game.Count("Es fehlt Sprachdatei 0 (strings) erkannte Sprache: ES"));
 		});
-		InLanguage("de_DE", () =>
+		Game.InLanguage("de_DE", () =>
 		{
 			Game.Start();
 			MultiLanguageHelper helper = Game.Find<MultiLanguageHelper>();
 			Assert.True(helper.isSystemLanguageSupported());
 			Assert.Equal("Values_DE", helper.pathToLanguageFile);
 			Assert.Equal("Ein Puzzlespiel über Liebe und Hass. Danke fürs Spielen!", helper.getText("info_text"));
-			Assert.Equal(0, Lines("Sprachdatei"));
+			Assert.Equal(0, Game.Count("Sprachdatei"));
 		});
 	}
 
@@ -502,6 +490,6 @@ public class RuleTests
 		Game.Do("key Escape");
 		Assert.Equal("back", r.Take());
 		Assert.Equal(MenuManager.Menu.MENU_MAIN, Game.Find<MenuManager>().currentMenu);
-		NoException();
+		Game.NoException();
 	}
 }
