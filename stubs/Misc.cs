@@ -54,16 +54,15 @@ namespace UnityEngine
 		public static float timeScale = 1f;
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Stationary, Ended }
 
 	public struct Touch
 	{
 		public Vector2 position;
 		public TouchPhase phase;
-		public int fingerId;
 	}
 
-	public enum KeyCode { None, Escape, RightArrow, LeftArrow, UpArrow, DownArrow, Space, Return, O, P }
+	public enum KeyCode { None, Escape, RightArrow, O }
 
 	public static class Input
 	{
@@ -83,7 +82,7 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
 	}
 
-	public enum SystemLanguage { English, German, French, Spanish, Korean, Italian, Japanese, Chinese, Unknown }
+	public enum SystemLanguage { English, German, French, Spanish, Korean }
 
 	public static class Application
 	{
@@ -100,9 +99,6 @@ namespace UnityEngine
 					case "fr": return SystemLanguage.French;
 					case "es": return SystemLanguage.Spanish;
 					case "ko": return SystemLanguage.Korean;
-					case "it": return SystemLanguage.Italian;
-					case "ja": return SystemLanguage.Japanese;
-					case "zh": return SystemLanguage.Chinese;
 					default: return SystemLanguage.English;
 				}
 			}

@@ -44,7 +44,7 @@ namespace UnityEngine
 		public static Object[] FindObjectsOfType(Type type) { return Engine.FindObjectsOfType(type); }
 	}
 
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+	public enum PrimitiveType { Sphere }
 
 	public class GameObject : Object
 	{
