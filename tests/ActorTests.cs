@@ -20,7 +20,7 @@ public class ActorTests
 		Game.Do("wait 1.8");
 		Assert.InRange(Play.TileOf(SceneObject.Type.AMBITIOUS).x, 10, 13);
 		Game.Screen();
-		Game.Do("tap 68 64"); // INGAME_UNDO rect=(1, 30, 135, 68)
+		Game.Do(Taps.Undo);
 		Assert.Contains("undo_failed", Game.Sounds(Game.Screen()));
 		Game.Do("wait 4");
 		Assert.Equal(new Vector2(9, 2), Play.TileOf(SceneObject.Type.AMBITIOUS));

@@ -179,9 +179,3 @@ public class MenuTests
 	}
 }
 
-/// <summary>Taps on the menus' buttons (screen 1136x640).</summary>
-public static class Taps
-{
-	public const string Start = "tap 567 352", Sound = "tap 113 77", Tutorial = "tap 567 224", Info = "tap 1022 77";
-	public const string Back = "tap 90 480", Positive = "tap 454 256", Negative = "tap 681 256";
-}

@@ -31,9 +31,9 @@ public static class Play
 	/// <summary>From the main menu: start, pick the level, wait for loading, continue, wait for the beams.</summary>
 	public static void FromMainMenu(int number)
 	{
-		Game.Do("tap 567 352", "wait 1");
+		Game.Do(Taps.Start, "wait 1");
 		TapLevel(number);
-		Game.Do("wait 2.5", "tap 567 128", "wait 4");
+		Game.Do("wait 2.5", Taps.Continue, "wait 4");
 	}
 
 	/// <summary>A new run with the level unlocked, played from the main menu.</summary>
@@ -49,4 +49,13 @@ public static class Play
 		Actor actor = Object.FindObjectsOfType(typeof(Actor)).Cast<Actor>().First(a => a.type == type);
 		return Game.Find<GameManager>().getTileCoords(actor.transform.position);
 	}
+}
+
+/// <summary>Taps on the buttons (screen 1136x640): the centres of their printed rects.</summary>
+public static class Taps
+{
+	public const string Start = "tap 567 352", Sound = "tap 113 77", Tutorial = "tap 567 224", Info = "tap 1022 77";
+	public const string Back = "tap 90 480", Positive = "tap 454 256", Negative = "tap 681 256", Continue = "tap 567 128";
+	public const string Pause = "tap 1067 576", Undo = "tap 68 64", Switch = "tap 1067 64", Zoom = "tap 68 480";
+	public const string Resume = "tap 568 448", Restart = "tap 568 320", Quit = "tap 568 192";
 }

@@ -5,11 +5,6 @@ using Xunit;
 /// <summary>Jobs 8 to 14 and 20 to 23: loading and playing a level, as a player taps and types it.</summary>
 public class PlayTests
 {
-	// The in-game buttons and the pause menu's buttons: the centres of their printed rects.
-	const string Pause = "tap 1067 576", Undo = "tap 68 64", Switch = "tap 1067 64", Zoom = "tap 68 480";
-	const string Resume = "tap 568 448", Restart = "tap 568 320", Quit = "tap 568 192";
-	const string Continue = "tap 567 128";
-
 	static GameManager GM { get { return Game.Find<GameManager>(); } }
 
 	static Vector2 SelectorTile() { return GM.getTileCoords(GM.GetCursorPos()); }
@@ -22,7 +17,7 @@ public class PlayTests
 	static void OpenLevelSelection(int unlocked)
 	{
 		Play.New(unlocked);
-		Game.Do("tap 567 352", "wait 1");
+		Game.Do(Taps.Start, "wait 1");
 	}
 
 	[Fact]
@@ -46,7 +41,7 @@ public class PlayTests
 		Assert.Equal(new[] { SceneObject.Type.HATE, SceneObject.Type.LOVE, SceneObject.Type.RED_BUTTON },
 			Object.FindObjectsOfType(typeof(Placeholder)).Cast<Placeholder>().Select(p => p.type).OrderBy(t => t.ToString()).ToArray());
 		Assert.Equal(MenuManager.Menu.MENU_LOADING, Game.Find<MenuManager>().currentMenu);
-		Game.Do(Continue, "wait 0.3");
+		Game.Do(Taps.Continue, "wait 0.3");
 		Assert.Equal(MenuManager.Menu.MENU_PAUSE, Game.Find<MenuManager>().currentMenu);
 		Assert.Equal(GameManager.GameState.INGAME, GM.currentGameState);
 		Assert.Contains("gui IngameGUI/INGAME_PAUSE", Game.Screen());
@@ -58,7 +53,7 @@ public class PlayTests
 	{
 		OpenLevelSelection(1);
 		Play.TapLevel(1);
-		Game.Do("wait 2.5", Continue);
+		Game.Do("wait 2.5", Taps.Continue);
 		Game.Screen();
 		Game.Do("wait 0.7");
 		Assert.True(Exists(SceneObject.Type.LOVE) && !Exists(SceneObject.Type.HATE));
@@ -96,7 +91,7 @@ public class PlayTests
 		Game.Do("wait 5");
 		Assert.Equal(V(11, 4), Play.TileOf(SceneObject.Type.HATE));
 		// LOVE at the level's left end: a tap at the screen's left edge, above LOVE's row.
-		Game.Do(Switch, "wait 1");
+		Game.Do(Taps.Switch, "wait 1");
 		Play.Tap(Play.Camera(CameraManager.CAMERA_MAIN), new Vector3(0, 280, 0));
 		Game.Do("wait 0.1");
 		Assert.Contains("LOVE(Clone) anim=wont_fall", Game.Screen());
@@ -118,7 +113,7 @@ public class PlayTests
 		Assert.Equal(V(2, 3), Play.TileOf(SceneObject.Type.LOVE));
 		Assert.Equal(V(3, 3), Play.TileOf(SceneObject.Type.HATE));
 		Game.Screen();
-		Game.Do(Switch, "wait 0.5");
+		Game.Do(Taps.Switch, "wait 0.5");
 		Assert.Equal(V(3, 3), SelectorTile());
 		Assert.Equal("click", Game.Sounds(Game.Screen()));
 		Game.NoException();
@@ -166,7 +161,7 @@ public class PlayTests
 		Assert.Equal(V(16, 2), Play.TileOf(SceneObject.Type.LAZY));
 		// HATE waits in the gap; LOVE walks over it to the cliff and talks.
 		Play.TapTile(8, 3);
-		Game.Do("wait 4", Switch, "wait 1");
+		Game.Do("wait 4", Taps.Switch, "wait 1");
 		Play.TapTile(11, 4);
 		Game.Do("wait 8");
 		Assert.Equal(V(11, 4), Play.TileOf(SceneObject.Type.LOVE));
@@ -189,7 +184,7 @@ public class PlayTests
 		Assert.Equal("scared_down", Game.Sounds(down));
 		Assert.False(scared.isSolid);
 		// LOVE walks through the freed tile and talks from the other side.
-		Game.Do(Switch, "wait 0.5");
+		Game.Do(Taps.Switch, "wait 0.5");
 		Play.TapTile(3, 2);
 		Game.Do("wait 3");
 		Assert.Equal(V(3, 2), Play.TileOf(SceneObject.Type.LOVE));
@@ -208,20 +203,20 @@ public class PlayTests
 	{
 		Play.Start(1);
 		Play.TapTile(8, 4);
-		Game.Do("wait 5", Switch, "wait 0.5");
+		Game.Do("wait 5", Taps.Switch, "wait 0.5");
 		Play.TapTile(2, 3);
 		Game.Do("wait 2");
 		Assert.Equal(V(2, 3), Play.TileOf(SceneObject.Type.LOVE));
 		Game.Screen();
-		Game.Do(Undo, "wait 0.5");
+		Game.Do(Taps.Undo, "wait 0.5");
 		Assert.Equal("undo_success", Game.Sounds(Game.Screen()));
 		Assert.Equal(V(1, 3), Play.TileOf(SceneObject.Type.LOVE));
 		Assert.Equal(V(8, 3), Play.TileOf(SceneObject.Type.HATE));
-		Game.Do(Undo, "wait 0.5");
+		Game.Do(Taps.Undo, "wait 0.5");
 		Assert.Equal(V(3, 3), Play.TileOf(SceneObject.Type.HATE));
 		Assert.Equal(V(1, 3), Play.TileOf(SceneObject.Type.LOVE));
 		Game.Screen();
-		Game.Do(Undo, "wait 0.5");
+		Game.Do(Taps.Undo, "wait 0.5");
 		Assert.Equal("undo_failed", Game.Sounds(Game.Screen()));
 		Assert.Equal(V(3, 3), Play.TileOf(SceneObject.Type.HATE));
 		Game.NoException();
@@ -235,12 +230,12 @@ public class PlayTests
 		Game.Do("wait 2");
 		Assert.False(Game.Find<Scared>().isSolid);
 		Game.Screen();
-		Game.Do(Pause, "wait 1.5");
+		Game.Do(Taps.Pause, "wait 1.5");
 		string paused = Game.Screen();
 		Assert.Contains("gui MenuPause/MENU_PAUSE_RESUME texture=btn_menu_pause_resume alpha=1 rect=(500, 414, 135, 68)", paused);
 		Assert.Contains("music castle_pause_music playing", paused);
 		Assert.Equal("click, click, slide_in", Game.Sounds(paused));
-		Game.Do(Resume, "wait 1");
+		Game.Do(Taps.Resume, "wait 1");
 		string resumed = Game.Screen();
 		Assert.DoesNotContain("MenuPause", resumed);
 		Assert.Contains("music castle_background playing", resumed);
@@ -248,11 +243,11 @@ public class PlayTests
 		Assert.Contains("gui MenuPause/MENU_PAUSE_RESTART", Game.Screen());
 		Game.Do("key Escape", "wait 1");
 		Assert.Equal(GameManager.GameState.INGAME, GM.currentGameState);
-		Game.Do(Pause, "wait 1.5", Restart, "wait 4");
+		Game.Do(Taps.Pause, "wait 1.5", Taps.Restart, "wait 4");
 		Assert.Equal(GameManager.GameState.INGAME, GM.currentGameState);
 		Assert.True(Game.Find<Scared>().isSolid);
 		Assert.Equal(V(2, 2), SelectorTile());
-		Game.Do(Pause, "wait 1.5", Quit, "wait 1.5");
+		Game.Do(Taps.Pause, "wait 1.5", Taps.Quit, "wait 1.5");
 		string quit = Game.Screen();
 		Assert.Null(Game.Find<LevelImporter>());
 		Assert.Contains("LevelSelection/Pager/LevelSelector(Clone)", quit);
@@ -272,7 +267,7 @@ public class PlayTests
 		Assert.Equal(new Vector3(840, 360, -1000), camera.transform.position);
 		Assert.Equal(new Vector3(680 - 60, 600 - 180, 50), parallax.position);
 		Game.Screen();
-		Game.Do(Zoom, "wait 0.2");
+		Game.Do(Taps.Zoom, "wait 0.2");
 		Assert.Equal("zoom_out", Game.Sounds(Game.Screen()));
 		Assert.Equal(720, camera.orthographicSize);
 		Assert.Equal(new Vector3(960, 720, -1000), camera.transform.position);
@@ -282,10 +277,10 @@ public class PlayTests
 		Game.Do("wait 2");
 		Assert.Equal(V(11, 4), Play.TileOf(SceneObject.Type.HATE));
 		// LOVE is selected while zoomed out; zooming in centres on it.
-		Game.Do(Switch, "wait 0.5");
+		Game.Do(Taps.Switch, "wait 0.5");
 		Assert.Equal(new Vector3(960, 720, -1000), camera.transform.position);
 		Game.Screen();
-		Game.Do(Zoom, "wait 0.2");
+		Game.Do(Taps.Zoom, "wait 0.2");
 		Assert.Equal("zoom_in", Game.Sounds(Game.Screen()));
 		Assert.Equal(360, camera.orthographicSize);
 		Assert.Equal(new Vector3(639, 360, -1000), camera.transform.position);

@@ -8,10 +8,6 @@ using Xunit;
 /// the objects the scene holds, and typed input.</summary>
 public class RuleTests
 {
-	// Screen points (1136x640) of the buttons used here.
-	const string StartButton = "tap 567 352", Continue = "tap 567 128", PauseButton = "tap 1068 576", UndoButton = "tap 68 64";
-	const string Resume = "tap 568 448", Quit = "tap 568 192", SoundButton = "tap 113 77";
-
 	static GameManager GM { get { return Game.Find<GameManager>(); } }
 
 	static Vector3 T(float x, float y) { return Scene.Tile(x, y); }
@@ -48,7 +44,7 @@ public class RuleTests
 	static LevelSelection OpenLevelSelection(int? unlocked)
 	{
 		Game.Start(setup: () => { if (unlocked != null) PlayerPrefs.SetInt(LevelSelection.PREF_UNLOCKED_LEVEL_COUNT, unlocked.Value); });
-		Game.Do(StartButton, "wait 1");
+		Game.Do(Taps.Start, "wait 1");
 		Assert.Equal(MenuManager.Menu.MENU_LS, Game.Find<MenuManager>().currentMenu);
 		return Game.Find<LevelSelection>();
 	}
@@ -82,7 +78,7 @@ public class RuleTests
 	{
 		// Level 1 loaded (not started): its lazy and teleport actors stand at (15, 2) and (18, 2).
 		Game.Start();
-		Game.Do(StartButton, "wait 1");
+		Game.Do(Taps.Start, "wait 1");
 		Play.TapLevel(1);
 		Game.Do("wait 1");
 		GameManager gm = GM;
@@ -111,7 +107,7 @@ public class RuleTests
 	public void LevelWaitsForNormalPlaceholdersThenInitWaitsForBeams()
 	{
 		Play.New(2);
-		Game.Do(StartButton, "wait 1");
+		Game.Do(Taps.Start, "wait 1");
 		Play.TapLevel(2);
 		Engine.Step();
 		// The level's copy is made; its placeholders have not started. One normal placeholder is held back.
@@ -129,7 +125,7 @@ public class RuleTests
 		Assert.Null(ActorOf(SceneObject.Type.HATE));
 		Assert.Contains("MenuLoading/MENU_LOADING_CONTINUE", Game.Screen());
 
-		Game.Do(Continue);
+		Game.Do(Taps.Continue);
 		Actor hate = null;
 		for (int i = 0; i < 300 && hate == null; i++) { Engine.Step(); hate = ActorOf(SceneObject.Type.HATE); }
 		Assert.NotNull(hate);
@@ -316,33 +312,33 @@ public class RuleTests
 	public void MusicFollowsGameStateMenuAndLevelType()
 	{
 		Play.New(2);
-		Game.Do(StartButton, "wait 1");
+		Game.Do(Taps.Start, "wait 1");
 		Assert.Equal("music menu_music playing", Audio().music);
 		Play.TapLevel(2);
 		Game.Do("wait 2.5");
 		Assert.Equal("music castle_pause_music playing", Audio().music);
-		Game.Do(Continue, "wait 4");
+		Game.Do(Taps.Continue, "wait 4");
 		Assert.Equal("music castle_background playing", Audio().music);
-		Game.Do(PauseButton, "wait 1");
+		Game.Do(Taps.Pause, "wait 1");
 		Assert.Equal("music castle_pause_music playing", Audio().music);
 
 		// A level type without a MainSound: no background (warning), the default menu music in the pause.
 		GM.setLevelType(GameManager.LevelType.ICE);
-		Game.Do(Resume, "wait 1");
+		Game.Do(Taps.Resume, "wait 1");
 		Assert.Equal(GameManager.GameState.INGAME, GM.currentGameState);
 		Assert.Equal("music castle_pause_music paused", Audio().music);
 		Assert.Equal(1, Game.Count("BackgroundSound for level type ICE could not be found"));
-		Game.Do(PauseButton, "wait 1");
+		Game.Do(Taps.Pause, "wait 1");
 		Assert.Equal("music menu_music playing", Audio().music);
 		Assert.Equal(1, Game.Count("PauseMenueMusic for level type ICE"));
 
 		GM.setLevelType(GameManager.LevelType.CASTLE);
-		Game.Do(Resume, "wait 1");
+		Game.Do(Taps.Resume, "wait 1");
 		Assert.Equal("music castle_background playing", Audio().music);
-		Game.Do(PauseButton, "wait 1");
+		Game.Do(Taps.Pause, "wait 1");
 		Assert.Equal("music castle_pause_music playing", Audio().music);
 		// Quitting from the pause menu to the level selection brings back the menu music.
-		Game.Do(Quit, "wait 1");
+		Game.Do(Taps.Quit, "wait 1");
 		Assert.Equal(MenuManager.Menu.MENU_LS, Game.Find<MenuManager>().currentMenu);
 		Assert.Equal("music menu_music playing", Audio().music);
 		Game.NoException();
@@ -352,27 +348,27 @@ public class RuleTests
 	public void SoundOffSilencesGameAndOnResumesMusic()
 	{
 		Play.Start(1);
-		Game.Do(PauseButton, "wait 1");
+		Game.Do(Taps.Pause, "wait 1");
 		Assert.Equal("music cave_pause_music playing", Audio().music);
-		Game.Do(SoundButton, "wait 1");
+		Game.Do(Taps.Sound, "wait 1");
 		Assert.Equal(0, PlayerPrefs.GetInt(AudioManager.PREF_AUDIO_IS_SOUND_ENABLED));
 		Assert.Equal(("music cave_pause_music paused", "click"), Audio());
 
 		// Off: the background does not start, and no button, step or undo sound plays.
-		Game.Do(Resume, "wait 1");
+		Game.Do(Taps.Resume, "wait 1");
 		Assert.Equal(GameManager.GameState.INGAME, GM.currentGameState);
 		Play.TapTile(4, 3);
 		Game.Do("wait 2");
 		Assert.Equal(new Vector2(4, 3), Play.TileOf(SceneObject.Type.HATE));
-		Game.Do(UndoButton, "wait 0.5", UndoButton, "wait 0.5");
+		Game.Do(Taps.Undo, "wait 0.5", Taps.Undo, "wait 0.5");
 		Assert.Equal(new Vector2(3, 3), Play.TileOf(SceneObject.Type.HATE));
 		Assert.Equal(("music cave_pause_music paused", ""), Audio());
 
 		// On again (in the pause menu): the music resumes; the next tap clicks.
-		Game.Do(PauseButton, "wait 1", SoundButton, "wait 1");
+		Game.Do(Taps.Pause, "wait 1", Taps.Sound, "wait 1");
 		Assert.Equal(1, PlayerPrefs.GetInt(AudioManager.PREF_AUDIO_IS_SOUND_ENABLED));
 		Assert.Equal(("music cave_pause_music playing", ""), Audio());
-		Game.Do(Resume, "wait 1");
+		Game.Do(Taps.Resume, "wait 1");
 		Assert.Equal(("music cave_background playing", "click, slide_out"), Audio());
 		Game.NoException();
 	}
