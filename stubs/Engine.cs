@@ -13,7 +13,6 @@ namespace UnityEngine
 {
 	public static class Engine
 	{
-		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<Component> components = new List<Component>();
 		static List<Coroutine> coroutines = new List<Coroutine>();
 		static List<Invocation> invokes = new List<Invocation>();
@@ -48,7 +47,7 @@ namespace UnityEngine
 		/// <summary>Forgets the scene, the prefabs, the prefs and the time: a new run.</summary>
 		public static void Reset()
 		{
-			objects.Clear(); components.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
+			components.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
 			triggerPairs.Clear(); guiButtons.Clear(); oneShots.Clear(); console.Clear();
 			Resources.assets.Clear(); PlayerPrefs.ints.Clear(); Input.touches.Clear(); Input.keys.Clear();
 			frame = 0; levelLoadedFrame = -1; quit = false;
@@ -71,8 +70,6 @@ namespace UnityEngine
 		}
 
 		#region objects and components
-
-		internal static void Register(GameObject go) { objects.Add(go); }
 
 		internal static void AttachComponent(GameObject go, Component c)
 		{
@@ -109,14 +106,7 @@ namespace UnityEngine
 		internal static Object[] FindObjectsOfType(Type type)
 		{
 			List<Object> found = new List<Object>();
-			if (typeof(GameObject).IsAssignableFrom(type))
-			{
-				foreach (GameObject go in objects) if (InScene(go) && go.activeInHierarchy) found.Add(go);
-			}
-			else
-			{
-				foreach (Component c in Live<Component>()) if (type.IsInstanceOfType(c)) found.Add(c);
-			}
+			foreach (Component c in Live<Component>()) if (type.IsInstanceOfType(c)) found.Add(c);
 			Array result = Array.CreateInstance(type, found.Count);
 			for (int i = 0; i < found.Count; i++) result.SetValue(found[i], i);
 			return (Object[])result;
@@ -347,7 +337,7 @@ namespace UnityEngine
 				}
 				if (go != null)
 				{
-					foreach (Component c in gone) { c.gameObject.destroyed = true; objects.Remove(c.gameObject); }
+					foreach (Component c in gone) c.gameObject.destroyed = true;
 					if (parent != null) parent.children.RemoveAll(t => t.gameObject == go);
 				}
 			}

@@ -62,7 +62,6 @@ namespace UnityEngine
 			this.name = name;
 			order = Engine.NextOrder();
 			Engine.AttachComponent(this, new Transform());
-			Engine.Register(this);
 		}
 
 		public Transform transform { get { return (Transform)components[0]; } }
