@@ -1613,6 +1613,8 @@ public class Actor : SceneObject, IStateObject, ITalker, GameStateListener {
 				falling = false;
 				onTile = true;
 
+				clearReservations( false );
+
 				fallingFinished();
 
 				// A fall that happened during a walk picks the walk up again after landing. A
@@ -1632,8 +1634,6 @@ public class Actor : SceneObject, IStateObject, ITalker, GameStateListener {
 				}else{
 					StartCoroutine( resetActorBusy( 0f, moveOnAfterWardsTrigger ) );
 				}
-
-				clearReservations( false );
 			}
 		}else{
 

@@ -83,6 +83,10 @@ public class PlayTests
 		Game.Do("wait 0.6");
 		Assert.Equal(V(6, 4), Play.TileOf(SceneObject.Type.HATE));
 		Assert.DoesNotContain("TouchIndicator", Game.Screen());
+		// The landing tile stays reserved from the frame the drop ends.
+		Actor hate = Object.FindObjectsOfType(typeof(Actor)).Cast<Actor>().First(a => a.type == SceneObject.Type.HATE);
+		for (int i = 0; i < 300 && (hate.isActorFalling() || Play.TileOf(SceneObject.Type.HATE) != V(8, 3)); i++) Engine.Step();
+		Assert.Same(hate, GM.getReservationInformationFor(Scene.Tile(8, 3)).reserver);
 		Game.Do("wait 4");
 		Assert.Equal(V(8, 3), Play.TileOf(SceneObject.Type.HATE));
 		Play.TapTile(16, 4);
