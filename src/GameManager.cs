@@ -197,11 +197,11 @@ public class GameManager : MonoBehaviour, IActorMovementListener, InputListener
     public void init()
     {
         this.initCurrentActor();
-        // A nonzero stateNr means a level is being replayed, so the objects are rolled back to
-        // their earliest saved state before the new base state is saved.
-        if (this.stateNr > 0)
+        // A nonzero stateNr means a restart whose undo was refused, so the objects are rolled back
+        // to their earliest saved state before the new base state is saved.
+        if (this.stateNr > 0 && this.undo(this.stateNr - 1))
         {
-            this.undo(this.stateNr);
+            this.stateNr = 0;
         }
 
         if (this.player != null)
@@ -273,18 +273,20 @@ public class GameManager : MonoBehaviour, IActorMovementListener, InputListener
         // undo the actual in-game progress/state before actual coming init()-call (but stop if the already stateNr = 1 (the base state for starting to play)
         // , because the init()-call will already handle the loading of base-state from stateobjects in stateObjectList
         int undoSteps = 0;
+        bool undone = this.AllStateObjectsStill();
         
         if(this.stateNr > 1)
         {
             undoSteps = this.stateNr - 1;
-            this.undo(undoSteps);
+            undone = this.undo(undoSteps);
         }
         
 
         // Reset to 0 so that init()'s internal save makes the restarted level's base state 1
         // again. It also keeps init() from undoing a second time, since it only undoes while
-        // stateNr > 0.
-        this.stateNr = 0;
+        // stateNr > 0. While something still moves the undo is refused, and stateNr is kept for
+        // init() to undo.
+        if (undone) this.stateNr = 0;
         // Cleared here because undoFinished callbacks from the undo above may not have come in
         // yet, and a stale flag would block every later undo.
         this.undoInProgress = false;

@@ -259,6 +259,28 @@ public class PlayTests
 		Game.NoException();
 	}
 
+	// cave_02: HATE steps to (3,2); the restart comes while the Ambitious (14,2) still runs toward
+	// LOVE; the level is put back
+	[Fact]
+	public void RestartWhileAnActorRunsPutsTheLevelBack()
+	{
+		Play.Start(4);
+		Play.TapTile(3, 2);
+		Game.Do("wait 1");
+		Play.TapTile(8, 2);
+		Game.Do("wait 1");
+		Play.TapTile(14, 2);
+		Game.Do("wait 0.3", Taps.Pause, "wait 1.5", Taps.Restart, "wait 0.8");
+		Assert.False(Object.FindObjectsOfType(typeof(Ambitious)).Cast<Actor>().Single().IsStill());
+		Game.Do("wait 4");
+		Assert.Equal(V(14, 2), Play.TileOf(SceneObject.Type.AMBITIOUS));
+		Assert.Equal(V(4, 2), Play.TileOf(SceneObject.Type.HATE));
+		Game.Screen();
+		Game.Do(Taps.Undo, "wait 0.5");
+		Assert.Equal("undo_failed", Game.Sounds(Game.Screen()));
+		Game.NoException();
+	}
+
 	[Fact]
 	public void ZoomShowsTheWholeLevelAndBackOnTheSelectorWithParallax()
 	{
