@@ -147,7 +147,7 @@ public class InputManager : MonoBehaviour, GameStateListener
 				}
 			}
 			//--- touch end, mouse button [left] up
-			else if(isDebugMode ? Input.GetButtonUp("Fire1") : Input.GetTouch(0).phase == TouchPhase.Ended)
+			else if(isDebugMode ? Input.GetButtonUp("Fire1") : Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled)
 			{
 				
 				currentTouch = isDebugMode ? Input.mousePosition : new Vector3(Input.GetTouch(0).position.x, Input.GetTouch(0).position.y, 0);
@@ -184,6 +184,7 @@ public class InputManager : MonoBehaviour, GameStateListener
 						touchSwipe(touchPosOld, currentTouch, touchVelocity);
 						isTouchSwipe = true;
 						isInputEnabled = false;
+						StopAllCoroutines();
 						StartCoroutine(SwipeDelay(SWIPE_DELAY_SECONDS));
 					}
 					else
@@ -250,7 +251,7 @@ public class InputManager : MonoBehaviour, GameStateListener
 						// A swipe needs both speed and a single-frame step over
 						// SWIPE_DISTANCE_THRESHOLD. This keeps slow drags and jitter from
 						// counting.
-						if(!isMultiTouch && !isTouchSwipe && touchVelocity > SWIPE_VELOCITY_THRESHOLD && touchPosDelta > SWIPE_DISTANCE_THRESHOLD)
+						if(!isMultiTouch && !isTouchSwipe && !isTouchSwipePossible && touchVelocity > SWIPE_VELOCITY_THRESHOLD && touchPosDelta > SWIPE_DISTANCE_THRESHOLD)
 						{
 							isTouchSwipePossible = true;
 							StartCoroutine(SwipeDelay(SWIPE_DELAY_SECONDS));
@@ -268,14 +269,14 @@ public class InputManager : MonoBehaviour, GameStateListener
 							// frame, so listeners get the total drag offset.
 							touchMove(touchPosStart - currentTouch);
 							
-							// Once a swipe is possible, touchPosOld is frozen, so touchSwipe gets
-							// the position from before the fast step.
+							// Once a swipe is possible, touchPosOld is frozen until SwipeDelay ends,
+							// so touchSwipe gets the position from before the fast step.
 							if(!isTouchSwipePossible)
 							{
 								touchPosOld = currentTouch;
 							}
 							
-							if (touchPosDelta > TOUCH_SINGLE_CLICK_THRESHOLD)
+							if (Vector2.Distance(currentTouch, touchPosStart) > TOUCH_SINGLE_CLICK_THRESHOLD)
 							{
 								isTouchSingleClick = true;
 							}
@@ -509,7 +510,7 @@ public class InputManager : MonoBehaviour, GameStateListener
 	
 	/// <summary>
 	/// Runs for both a possible swipe and a performed swipe, and clears all swipe flags plus the
-	/// input lock.
+	/// input lock; a touch still held measures its steps from where it is now.
 	/// </summary>
 	private IEnumerator SwipeDelay(float seconds)
 	{
@@ -518,5 +519,6 @@ public class InputManager : MonoBehaviour, GameStateListener
 		isTouchSwipe = false;
 		isTouchSwipePossible = false;
 		isInputEnabled = true;
+		touchPosOld = currentTouch;
 	}
 }

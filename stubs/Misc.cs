@@ -54,7 +54,7 @@ namespace UnityEngine
 		public static float timeScale = 1f;
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended }
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public struct Touch
 	{

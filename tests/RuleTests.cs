@@ -450,9 +450,12 @@ public class RuleTests
 
 		Stroke(y, x, x);
 		Assert.Equal("begin ItemSprite, end ItemSprite, click ItemSprite", r.Take());
-		// Steps of at most 10 px still click; the moves carry the offset from the start.
+		// Up to 10 px from the start still clicks; the moves carry the offset from the start.
+		Stroke(y, x, x - 5, x - 10, x - 10);
+		Assert.Equal("begin ItemSprite, move 5, move 10, end ItemSprite, click ItemSprite", r.Take());
+		Game.Do("wait 1");
 		Stroke(y, x, x - 10, x - 20, x - 20);
-		Assert.Equal("begin ItemSprite, move 10, move 20, end ItemSprite, click ItemSprite", r.Take());
+		Assert.Equal("begin ItemSprite, move 10, move 20, end ItemSprite", r.Take());
 		Game.Do("wait 1");
 		Stroke(y, x, x - 11, x - 11);
 		Assert.Equal("begin ItemSprite, move 11, end ItemSprite", r.Take());
@@ -468,6 +471,16 @@ public class RuleTests
 		Assert.Equal("", r.Take());
 		Game.Do("wait 0.1", "tap 300 300");
 		Assert.Equal("begin -, end -", r.Take());
+		// A fast step held past SWIPE_DELAY_SECONDS is no swipe when released, whatever the frame times.
+		for (int i = 0; i < 32; i++)
+		{
+			if (i == 20) Engine.frameStep = 1f / 120;
+			Engine.SetTouch(new Vector2(i == 0 ? x : x + 67, y), i == 0 ? TouchPhase.Began : i == 31 ? TouchPhase.Ended : TouchPhase.Moved);
+			Engine.Step();
+		}
+		Engine.frameStep = 1f / 60;
+		Assert.DoesNotContain("swipe", r.Take());
+		Game.Do("wait 1");
 
 		// The distance threshold: at 600 frames a second, 15 px is fast enough but too short.
 		float step = Engine.frameStep;
