@@ -93,8 +93,8 @@ public class Teleport : Actor {
 			beamLinePart = Instantiate(beamLinePartPrefab, beamLinePart.transform.position, beamLinePart.transform.rotation) as GameObject;
 			beamLinePartList.Add(beamLinePart);
 			beamLinePart.transform.position = new Vector3(
-				beamLinePart.transform.position.x + forward.x * (offset * index),
-				beamLinePart.transform.position.y + forward.y * (offset * index),
+				beamLinePart.transform.position.x + forward.x * offset,
+				beamLinePart.transform.position.y + forward.y * offset,
 				beamLinePart.transform.position.z);
 			beamLinePart.transform.parent = transform.parent;
 			distance = Vector3.Distance(beamLinePart.transform.position, talkerObj.transform.position);

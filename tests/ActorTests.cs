@@ -142,6 +142,9 @@ public class ActorTests
 		Transform[] parts = BeamParts();
 		Assert.True(parts.Min(p => Vector2.Distance(p.position, hate)) < GameManager.TILE_SIZE);
 		Assert.True(parts.Min(p => Vector2.Distance(p.position, teleport)) < GameManager.TILE_SIZE);
+		// No gaps: each part lies within a part's width (40) of the next one along the line.
+		Vector2[] line = parts.Select(p => (Vector2)p.position).OrderBy(p => Vector2.Distance(p, teleport)).ToArray();
+		Assert.True(line.Zip(line.Skip(1), Vector2.Distance).Max() <= 40);
 		Game.Do("wait 0.6");
 		Assert.Equal(new Vector2(11, 4), Play.TileOf(HATE));
 		Game.Do("wait 0.2");
