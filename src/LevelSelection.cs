@@ -154,7 +154,7 @@ public class LevelSelection : MenuBase,InputListener, MenuListener, Pager.PagerL
 	//---create level selector item 
 	void CreateLevelSelector(int index,LevelInfo levelInfo)
 	{
-		GameObject selector =  Instantiate(selectorPrefab, selectorPrefab.transform.position + GetSelectorPosition(levelInfo), Quaternion.identity) as GameObject;
+		GameObject selector =  Instantiate(selectorPrefab, GetSelectorPosition(levelInfo), Quaternion.identity) as GameObject;
 		LevelSelector tmpLevelSelector = selector.GetComponent<LevelSelector>();
 		levelSelectorList.Add(tmpLevelSelector);
 		tmpLevelSelector.transform.parent = selectorPager.transform;
