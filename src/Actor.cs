@@ -1825,8 +1825,8 @@ public class Actor : SceneObject, IStateObject, ITalker, GameStateListener {
 									// count passes 1 and moveOnSameActorForbidden is set,
 									// moveTarget is pulled back to the current position and the
 									// walk stops.
-									if( ( solidBelowSceneObject == LastActorBelow && solidBelowSceneObject != this ) || 
-									    ( calculationTileReserverBelow == LastActorBelow && calculationTileReserverBelow != this ) ){
+									if( LastActorBelow != null && ( ( solidBelowSceneObject == LastActorBelow && solidBelowSceneObject != this ) || 
+									    ( calculationTileReserverBelow == LastActorBelow && calculationTileReserverBelow != this ) ) ){
 										moveOnSameActorCount++;
 										
 										if( moveOnSameActorCount > 1 ){
