@@ -950,19 +950,18 @@ public class Actor : SceneObject, IStateObject, ITalker, GameStateListener {
 								moveAllowed = true;
 							}
 						}
-					}else if( wayStatus == WayBlockedByType.SCENE_OBJECT || wayStatus == WayBlockedByType.RESERVED_TILE ){
+					}else if( ( wayStatus == WayBlockedByType.SCENE_OBJECT || wayStatus == WayBlockedByType.RESERVED_TILE ) &&
+					          canJump && ! flyingCurent && isWayFreeForJump( currentMoveTarget, currentPosition, isCalculation ) ){
 						
 						// A jump is one tile forward and one tile up, used only when walking, and
 						// only when the tile above and the one diagonal to it are free of solids.
-						if( canJump && ! flyingCurent && isWayFreeForJump( currentMoveTarget, currentPosition, isCalculation ) ){
-							jump( currentMoveTarget, currentPosition, isCalculation );
-							
-							if( isCalculation ){
-								return true;
-							}else{
-								moveSuspendedByJump = true;
-								moveAllowed = false;
-							}
+						jump( currentMoveTarget, currentPosition, isCalculation );
+						
+						if( isCalculation ){
+							return true;
+						}else{
+							moveSuspendedByJump = true;
+							moveAllowed = false;
 						}
 					}else if( wayStatus == WayBlockedByType.RESERVED_TILE ){
 						

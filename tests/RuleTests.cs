@@ -223,6 +223,15 @@ public class RuleTests
 		// A deep cliff as the first tile of an ordered move is stepped off.
 		hate.switchToPosition(T(11, 4), false);
 		Assert.Equal(new Vector2(12, 2), Plan(hate, 12, 2));
+
+		// A real walk into a reserved tile waits, and tries again 3 s later.
+		held2 = gm.reserveTile(T(14, 2), love, false);
+		lazy.moveTo(T(12, 2), true);
+		Game.Do("wait 1");
+		Assert.Equal(new Vector2(15, 2), Play.TileOf(SceneObject.Type.LAZY));
+		gm.unreserveTile(held2);
+		Game.Do("wait 4");
+		Assert.Equal(new Vector2(12, 2), Play.TileOf(SceneObject.Type.LAZY));
 		Game.NoException();
 	}
 
