@@ -13,6 +13,7 @@ public class Wind : SceneObject {
 	float fadeValue;
 	RaycastHit hitFront;
 	bool killed;
+	List<Actor> enteringActors = new List<Actor>();
 
 	public bool log;
 
@@ -24,6 +25,7 @@ public class Wind : SceneObject {
 		Actor actor = other.transform.GetComponent<Actor>();
 		if(actor != null && blowFather != null){
 			// start the coroutine because when an actor is teleported it triggers several harmful BlowEvents
+			enteringActors.Add(actor);
 			StartCoroutine(informBlowFatherAboutActor(actor));			
 		}
 		
@@ -32,16 +34,19 @@ public class Wind : SceneObject {
 	void OnTriggerExit(Collider other) {
 		Actor actor = other.transform.GetComponent<Actor>();
 		if(actor != null && blowFather != null){
-			// remove actor from noloop
-			blowFather.removeActor(actor);
+			// remove actor from noloop; one still waiting for its delayed report was never added
+			if(!enteringActors.Remove(actor)){
+				blowFather.removeActor(actor);
+			}
 		}
 	}
 	
 	IEnumerator informBlowFatherAboutActor(Actor actor){
 		yield return new WaitForSeconds(0.3f);
-		// Entering actors are reported after 0.3 s. An actor that has already exited may still be
-		// added, because exit removal happens immediately.
-		blowFather.addActor(actor);
+		// Entering actors are reported after 0.3 s, unless they have exited meanwhile.
+		if(enteringActors.Remove(actor)){
+			blowFather.addActor(actor);
+		}
 	}
 	
 	public override void starting ()

@@ -118,6 +118,13 @@ public class ActorTests
 	public void BlowingIsBlockedByAnotherActorInTheWind()
 	{
 		Play.Start(3);
+		// Put into the wind and out again within 0.3 s, as a teleport moves it, the lazy actor blocks nothing.
+		Actor lazy = Game.Find<Lazy>();
+		lazy.switchToPosition(Scene.Tile(5, 5), false);
+		Engine.Step();
+		lazy.switchToPosition(Scene.Tile(6, 7), false);
+		Game.Do("wait 0.5");
+		Assert.Equal("5,3 5,4 5,5 5,6 5,7", WindTiles());
 		Play.TapTile(1, 2);
 		Game.Do("wait 0.5");
 		Play.TapTile(6, 7);
