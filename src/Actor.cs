@@ -2169,8 +2169,6 @@ public class Actor : SceneObject, IStateObject, ITalker, GameStateListener {
 
 		if( stepCount > 0 ){ // 0 means no undo
 
-			DefaultUndoCleanup();
-
 			if( stepCount > stateList.Count ){ // set to maximum
 				stepCount = stateList.Count;
 			}
@@ -2194,6 +2192,8 @@ public class Actor : SceneObject, IStateObject, ITalker, GameStateListener {
 				return;
 			}
 			
+			DefaultUndoCleanup();
+
 			// remove all states beyond ( after ) the reset state
 			//
 			for( int i = stateList.Count - 1; i > resetStateNr; i-- ){

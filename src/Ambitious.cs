@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Xml.Serialization;
 
 /// <summary>
-/// Walks a whole level width away from (or, on hate talk, toward) the talker and keeps going until
+/// Walks a whole level width toward (or, on hate talk, away from) the talker and keeps going until
 /// movement stops; a reset cannot rewind a started run.
 /// </summary>
 public class Ambitious : Actor, IActorMovementListener {

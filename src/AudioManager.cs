@@ -140,7 +140,7 @@ public class AudioManager : MonoBehaviour, GameStateListener, MenuChangedListene
 	/// <returns><c>true</c>, if sound played, <c>false</c> otherwise.</returns>
 	public bool playSound(AudioClip sound, bool isInGameSound){
 		
-		if (IsInGameSoundEnabled ()) {
+		if (!isInGameSound || IsInGameSoundEnabled ()) {
 			return playSound(sound);
 		}
 		return false;

@@ -62,6 +62,8 @@ public class Breakable : Actor {
 		
 		private IEnumerator makeUnsolidAfter(float waitTime) {
 				yield return new WaitForSeconds(waitTime);
+				// A reset to the unbroken state meanwhile keeps the block solid.
+				if (!isBrocken) yield break;
 				// Tile reservations are cleared before turning unsolid, since unsolid objects must
 				// not hold a tile.
 				clearReservations(false);

@@ -167,6 +167,7 @@ public class GUIButton : MonoBehaviour
 		}
 
 		while (t < 1) {
+			if (animLoopIn < 0) yield break;
 			t += Time.deltaTime * (Time.timeScale / duration);
 
 			transform.position = Vector3.Lerp (fromPosition, toPosition, GetValueByInterpolator (t, interpolator));
@@ -216,6 +217,7 @@ public class GUIButton : MonoBehaviour
 		}
 
 		while (t < 1) {
+			if (animLoopOut < 0) yield break;
 			t += Time.deltaTime * (Time.timeScale / duration);
 			
 			transform.position = Vector3.Lerp (fromPosition, toPosition, GetValueByInterpolator (t, interpolator));

@@ -81,6 +81,10 @@ public class MenuLoading : MenuBase, InputListener, MenuListener {
 	}
 	private void StartLoadedLevel(){
 		
+		// Cleared at once, so a second tap, or a later touch on a reused loading screen, cannot
+		// start the level again.
+		if(!isLevelLoaded) return;
+		isLevelLoaded = false;
 		StartCoroutine(StartLoadedLevelAfterSleep(0.1f));
 	}
 	private IEnumerator SwitchStateAfterSleep(float seconds){
@@ -117,8 +121,6 @@ public class MenuLoading : MenuBase, InputListener, MenuListener {
 		btnLoad.Reset();
 		
 		MM.SetCurrentMenu(MenuManager.Menu.MENU_PAUSE);
-		// Cleared so a later touch on a reused loading screen cannot start the level again.
-		isLevelLoaded = false;
 	}
 	
 	public void OnMenuPause(){

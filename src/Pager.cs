@@ -134,6 +134,7 @@ public class Pager : MonoBehaviour, InputListener {
 			this.pageIndicator.Invalidate(currentPage);
 		}
 
+		StopAllCoroutines();
 		// The instant path never raises onPageChanged.
 		if(instantly) {		
 			transform.position = targetPosition;
@@ -169,7 +170,7 @@ public class Pager : MonoBehaviour, InputListener {
 	/// <param name="seconds"></param>
 	IEnumerator MovePage ( Vector3 fromPosition, Vector3 toPosition, float seconds ) {
 		float t = 0;
-		float duration = 0.375f;
+		float duration = seconds;
 		// Input stays off until the move ends; with timeScale 0, t never grows and it never ends.
 		isInputEnabled = false;
 		
