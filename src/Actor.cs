@@ -526,11 +526,11 @@ public class Actor : SceneObject, IStateObject, ITalker, GameStateListener {
 			}
 
 			if( talkPrefab ){
-				GameObject coOb = Instantiate( talkPrefab, new Vector3( transform.position.x + 20f * dir, transform.position.y, transform.position.z + 0.2f ), Quaternion.identity ) as GameObject;
+				GameObject talkGameObject = Instantiate( talkPrefab, new Vector3( transform.position.x + 20f * dir, transform.position.y, transform.position.z + 0.2f ), Quaternion.identity ) as GameObject;
 
-				coOb.transform.parent = transform.parent;
+				talkGameObject.transform.parent = transform.parent;
 
-				Talk talkObj = coOb.GetComponent<Talk>();
+				Talk talkObj = talkGameObject.GetComponent<Talk>();
 				talkObj.init( this, targetActor, walkToTargetActor );
 
 				log("Talk object created");
@@ -1079,9 +1079,9 @@ public class Actor : SceneObject, IStateObject, ITalker, GameStateListener {
 
 			// Chains the next tile. The idle fly animation plays only when no further step was
 			// started.
-			bool fStopped = moveTo( moveTarget, false );
+			bool movesOn = moveTo( moveTarget, false );
 
-			if( ! fStopped && flyIdleAni && ! ani.IsPlaying( flyIdleAni.name ) ){
+			if( ! movesOn && flyIdleAni && ! ani.IsPlaying( flyIdleAni.name ) ){
 				ani.Play( flyIdleAni.name );
 			}
 		}else{

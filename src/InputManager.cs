@@ -415,7 +415,7 @@ public class InputManager : MonoBehaviour, GameStateListener
 		string raycastHitName = string.Empty;
 		
 		/* works with debug line only */
-		Vector3 v2 = CM.GetActiveCamera().ScreenToWorldPoint(new Vector3(pointerPos.x, pointerPos.y, CM.GetActiveCamera().nearClipPlane));
+		Vector3 pointerWorldPos = CM.GetActiveCamera().ScreenToWorldPoint(new Vector3(pointerPos.x, pointerPos.y, CM.GetActiveCamera().nearClipPlane));
 		Ray ray		= CM.GetActiveCamera().ScreenPointToRay(pointerPos);
 		Debug.DrawRay(ray.origin, ray.direction * 40);
 		
@@ -423,7 +423,7 @@ public class InputManager : MonoBehaviour, GameStateListener
 		// distance is Mathf.Infinity.
 		if(Physics.Raycast(ray.origin, ray.direction * 40, out raycasthit, Mathf.Infinity, layerMask))
 		{
-			Debug.DrawRay(v2, raycasthit.point);
+			Debug.DrawRay(pointerWorldPos, raycasthit.point);
 			
 			raycastHitName	= raycasthit.transform.name;
 			

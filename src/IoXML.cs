@@ -17,9 +17,9 @@ public class IoXML : MonoBehaviour {
         for (int i = 0; i < sprachDatei.Length; i++)
         {
             text = null;
-            MemoryStream stream_d = new MemoryStream(sprachDatei[i].bytes);
-            XmlReader reader6 = XmlReader.Create(stream_d);
-            xmlDocument.Load(reader6);
+            MemoryStream stream = new MemoryStream(sprachDatei[i].bytes);
+            XmlReader reader = XmlReader.Create(stream);
+            xmlDocument.Load(reader);
 
             try
             {

@@ -30,8 +30,8 @@ public class MenuTutorial : MenuBase, InputListener, MenuListener, Pager.PagerLi
 		AM = (AudioManager) 	FindObjectOfType(typeof(AudioManager));
 		LM = (LanguageManager) FindObjectOfType(typeof(LanguageManager));
 		
-		PageIndicator[] test = FindObjectsOfType(typeof(PageIndicator)) as PageIndicator[];
-		foreach(PageIndicator pI in test){
+		PageIndicator[] pageIndicators = FindObjectsOfType(typeof(PageIndicator)) as PageIndicator[];
+		foreach(PageIndicator pI in pageIndicators){
 			
 			// The first PageIndicator tagged for the tutorial is used; if none matches,
 			// pageIndicator stays null.
