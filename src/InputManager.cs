@@ -432,7 +432,7 @@ public class InputManager : MonoBehaviour, GameStateListener
 
 		
 		// Returns null when nothing was hit, because the name is only filled on a hit.
-		return raycastHitName != string.Empty ? raycasthit.transform.gameObject : (GameObject) null;
+		return raycastHitName != string.Empty ? raycasthit.transform.gameObject : null;
 	}
 	
 	/// <summary>

@@ -91,13 +91,13 @@ public class LevelSelection : MenuBase,InputListener, MenuListener, Pager.PagerL
 		// Centres the selector grid on a page. Example with 5 columns: the start is shifted by 2
 		// spacings of TILE_SIZE*2.5 from the page centre.
 		selectorStartPosition += new Vector3(Pager.PAGE_WIDTH/2 - GameManager.TILE_SIZE/2f * spacingSelector * (SELECTOR_PAGE_COLUMNS - 1), 0,0);	// left outside x-axis
-		selectorStartPosition += new Vector3(0, Pager.PAGE_HEIGHT/1.75f + GameManager.TILE_SIZE/2f * spacingSelector * (Mathf.CeilToInt((float)SELECTOR_PAGE_ITEM_COUNT / (float)SELECTOR_PAGE_COLUMNS) - 1), 0);	// left above y-axis
+		selectorStartPosition += new Vector3(0, Pager.PAGE_HEIGHT/1.75f + GameManager.TILE_SIZE/2f * spacingSelector * (Mathf.CeilToInt((float)SELECTOR_PAGE_ITEM_COUNT / SELECTOR_PAGE_COLUMNS) - 1), 0);	// left above y-axis
 		
 		
 		// Example: 23 levels with 10 per page gives 3 pages.
-		int tmpPageCount = Mathf.CeilToInt((float)levelInfoList.Count / (float)SELECTOR_PAGE_ITEM_COUNT);
+		int tmpPageCount = Mathf.CeilToInt((float)levelInfoList.Count / SELECTOR_PAGE_ITEM_COUNT);
 		
-		screenAspect = (float)Screen.width / (float)Screen.height;
+		screenAspect = (float)Screen.width / Screen.height;
 		
 		for(int i = 0; i < levelInfoList.Count; i++)
 		{

@@ -54,14 +54,14 @@ public class MenuTutorial : MenuBase, InputListener, MenuListener, Pager.PagerLi
 		startPos += new Vector3(0, Pager.PAGE_HEIGHT/2, 0);
 		
 		// Aspect must be known before CreatePage, since page spacing depends on it.
-		screenAspect = (float)Screen.width/(float)Screen.height;
+		screenAspect = (float)Screen.width/Screen.height;
 		
 		for(int i = 0; i < pagePrefabList.Count; i++){
 			
 			CreatePage(i, startPos, pgr.transform);
 		}
 		
-		pager = pgr.AddComponent<Pager>() as Pager;
+		pager = pgr.AddComponent<Pager>();
 		
 		pager.Init(pagePrefabList.Count, pageIndicator, CM.GetCamera(CameraManager.CAMERA_MENU));
 		pager.SetPagerListener(this);

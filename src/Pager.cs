@@ -61,7 +61,7 @@ public class Pager : MonoBehaviour, InputListener {
 		this.pageIndicator = pageIndicator;
 		pagerPositionOffset = transform.position;
 		// Run Init before any page change: with aspect 0 every page would map to the same x.
-		screenAspect = (float)Screen.width / (float)Screen.height;
+		screenAspect = (float)Screen.width / Screen.height;
 		
 		if (this.pageIndicator != null)	{
 			this.pageIndicator.Init(this.pageCount, camera);
