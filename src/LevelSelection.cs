@@ -260,8 +260,8 @@ public class LevelSelection : MenuBase,InputListener, MenuListener, Pager.PagerL
 		OnBuild();
 
 		// Opens the page that holds the highest unlocked level. Example: count 10 gives page 0 and
-		// count 11 gives page 1. The hard-coded 10 assumes SELECTOR_PAGE_ITEM_COUNT is 10.
-		int tmpMenuPage = (unlockedLevelCount % 10 == 0 ? unlockedLevelCount - 1 : unlockedLevelCount) / SELECTOR_PAGE_ITEM_COUNT;
+		// count 11 gives page 1.
+		int tmpMenuPage = (unlockedLevelCount % SELECTOR_PAGE_ITEM_COUNT == 0 ? unlockedLevelCount - 1 : unlockedLevelCount) / SELECTOR_PAGE_ITEM_COUNT;
 		if(pager.GetCurrentPage() != tmpMenuPage)
 		{
 			pager.SetCurrentPage(tmpMenuPage, true);
