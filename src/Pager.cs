@@ -170,12 +170,11 @@ public class Pager : MonoBehaviour, InputListener {
 	/// <param name="seconds"></param>
 	IEnumerator MovePage ( Vector3 fromPosition, Vector3 toPosition, float seconds ) {
 		float t = 0;
-		float duration = seconds;
 		// Input stays off until the move ends; with timeScale 0, t never grows and it never ends.
 		isInputEnabled = false;
 		
 		while( t < 1.0F ) {
-		   	t += Time.deltaTime * (Time.timeScale/duration);
+		   	t += Time.deltaTime * (Time.timeScale/seconds);
 			// Square root of t makes the move fast at first and slow near the end.
 			transform.position = Vector3.Lerp(fromPosition, toPosition, Mathf.Sqrt(t));
 		    yield return 0;
