@@ -40,8 +40,8 @@ public class Ambitious : Actor, IActorMovementListener {
 		}
 		
 		private void tryRun(Vector3 newRunTarget, bool isReset) {
-				// moveTo returning false means the move started; the walk animation is only played
-				// then, and not during a reset.
+				// moveTo returns false when no step could start; the walk animation then plays, but
+				// not during a reset.
 				if (!moveTo(newRunTarget, true)) {
 						if (walkAni != null && !isReset) {
 								ani.Play(walkAni.name);

@@ -167,7 +167,7 @@ public class MenuMain : MenuBase, InputListener, MenuListener {
     }
 	private IEnumerator exitGameCoroutine(){
 		
-		// Half-second delay, presumably so the button click sound can finish before quitting.
+		// Half-second delay, so the button click sound can finish before quitting.
 		yield return new WaitForSeconds(0.5f);
 		
 		GameManager.ExitGame();
