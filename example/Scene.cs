@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The host's part: builds in code what the editor's scene and prefabs would hold (shared/SCENE.md).
+/// The host's part: builds in code what the editor's scene and prefabs would hold.
 /// Art is a blank placeholder: textures, clips and sounds are empty assets with a name.
 /// </summary>
 public static partial class Scene

@@ -2,13 +2,13 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 15-19, 24, 25 and the "Load next Level" button of 29 (shared/JOBS.md), played through the
-/// example's scene with taps on tiles, actors and the printed buttons.</summary>
+/// <summary>The actors that react to talk, the red button, the credits and the "Load next Level" button, played
+/// through the example's scene with taps on tiles, actors and the printed buttons.</summary>
 public class ActorTests
 {
 	const SceneObject.Type HATE = SceneObject.Type.HATE, LOVE = SceneObject.Type.LOVE;
 
-	// job 15: love talk from LOVE (8,2) sends the Ambitious (14,2) toward it until LOVE blocks it;
+	// love talk from LOVE (8,2) sends the Ambitious (14,2) toward it until LOVE blocks it;
 	// an undo typed while it runs is refused and the run goes on
 	[Fact]
 	public void AmbitiousRunsTowardLoveTalkUntilBlockedAndUndoCannotStopIt()
@@ -27,7 +27,7 @@ public class ActorTests
 		Game.NoException();
 	}
 
-	// job 16: hate talk from HATE (4,2) pushes the Magic (2,2) left into the Lazy (1,2): the Lazy
+	// hate talk from HATE (4,2) pushes the Magic (2,2) left into the Lazy (1,2): the Lazy
 	// disappears and the Magic takes its tile
 	[Fact]
 	public void MagicRemovesTheBlockingActorAndTakesItsTile()
@@ -41,7 +41,7 @@ public class ActorTests
 		Game.NoException();
 	}
 
-	// job 16: castle_01: LOVE (6,2) steps left, love talk makes the Magic (7,2) step one tile after it;
+	// castle_01: LOVE (6,2) steps left, love talk makes the Magic (7,2) step one tile after it;
 	// a second love talk runs it into LOVE, who stays
 	[Fact]
 	public void MagicStepsOneTileButCannotRemoveAPlayer()
@@ -63,7 +63,7 @@ public class ActorTests
 		Game.NoException();
 	}
 
-	// job 17: cave_02's Breakable (6,2) reacts to HATE_TALK only: LOVE's talk leaves it solid, HATE's
+	// cave_02's Breakable (6,2) reacts to HATE_TALK only: LOVE's talk leaves it solid, HATE's
 	// breaks it, and HATE then walks into its tile
 	[Fact]
 	public void BreakableBreaksOnHateTalkOnlyAndBecomesPassable()
@@ -86,7 +86,7 @@ public class ActorTests
 		Game.NoException();
 	}
 
-	// job 18: machine_01: hate talk moves the fan (5,2) to (6,2) and the wind follows up to the
+	// machine_01: hate talk moves the fan (5,2) to (6,2) and the wind follows up to the
 	// ceiling (y 8); HATE floats in it; LOVE joining blocks the wind until it leaves
 	[Fact]
 	public void BlowingWindFollowsTheFanCarriesOnePlayerAndTwoBlockIt()
@@ -112,7 +112,7 @@ public class ActorTests
 		Game.NoException();
 	}
 
-	// job 18: LOVE's talk pulls the lazy actor off its ledge into the wind: an actor that is no player
+	// LOVE's talk pulls the lazy actor off its ledge into the wind: an actor that is no player
 	// blocks the wind, and it lands on the fan
 	[Fact]
 	public void BlowingIsBlockedByAnotherActorInTheWind()
@@ -134,7 +134,7 @@ public class ActorTests
 		Game.NoException();
 	}
 
-	// job 19: HATE at the cliff (11,4) talks to the Teleport (18,2): a beam line runs from it to HATE,
+	// HATE at the cliff (11,4) talks to the Teleport (18,2): a beam line runs from it to HATE,
 	// and 0.7 s later the two swap tiles
 	[Fact]
 	public void TeleportBeamsToTheTalkerAndSwapsAfterPointSevenSeconds()
@@ -161,7 +161,7 @@ public class ActorTests
 		Game.NoException();
 	}
 
-	// job 24: HATE drops from the cliff onto the red button (12,1): camera out, input off, every beam
+	// HATE drops from the cliff onto the red button (12,1): camera out, input off, every beam
 	// object beamed out, level 2 unlocked and stored, its loading screen shows
 	[Fact]
 	public void RedButtonBeamsOutUnlocksAndLoadsTheNextLevel()
@@ -184,7 +184,7 @@ public class ActorTests
 		Game.NoException();
 	}
 
-	// job 24: with the credits special the red button of level 5 leads to the main menu, level removed,
+	// with the credits special the red button of level 5 leads to the main menu, level removed,
 	// nothing unlocked; the next time the loading screen of level 6 shows again
 	[Fact]
 	public void CreditsSpecialReturnsToTheMainMenuOnce()
@@ -206,7 +206,7 @@ public class ActorTests
 		Game.NoException();
 	}
 
-	// jobs 24 and 25: the red button of the last level (11) shows the credits; they scroll up, and 3 s
+	// the red button of the last level (11) shows the credits; they scroll up, and 3 s
 	// after their end (3050 units at 60/s) the main menu shows; a tap on the easter egg changes nothing
 	[Fact]
 	public void CreditsAfterTheLastLevelScrollAndReturnToTheMainMenu()
@@ -224,7 +224,7 @@ public class ActorTests
 		Game.NoException();
 	}
 
-	// job 25: a tap anywhere but the easter egg leaves the credits at once, with a click
+	// a tap anywhere but the easter egg leaves the credits at once, with a click
 	[Fact]
 	public void CreditsTapReturnsToTheMainMenuAtOnce()
 	{
@@ -238,7 +238,7 @@ public class ActorTests
 		Game.NoException();
 	}
 
-	// job 29: "Load next Level" (GUI rect 200,10,200,50; tapped at its top, clear of the movie button)
+	// "Load next Level" (GUI rect 200,10,200,50; tapped at its top, clear of the movie button)
 	// loads castle_01 from the main menu and starts it; a second press replaces it with machine_01
 	[Fact]
 	public void LoadNextLevelButtonLoadsAndStartsTheNextLevelPrefab()

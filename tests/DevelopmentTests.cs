@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 27 to 30: the development scripts in the scene.</summary>
+/// <summary>The development scripts in the scene.</summary>
 public class DevelopmentTests
 {
 	[Fact]

@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Job 26: texts, fonts and textures follow the system language (LANG).</summary>
+/// <summary>Texts, fonts and textures follow the system language (LANG).</summary>
 public class LanguageTests
 {
 	/// <summary>Starts the game under LANG and visits the main menu, the info screen and the

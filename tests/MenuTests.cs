@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1 to 7: start, dialogs, sound switch and the menus.</summary>
+/// <summary>Start, dialogs, sound switch and the menus.</summary>
 public class MenuTests
 {
 	[Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 8 to 14 and 20 to 23: loading and playing a level, as a player taps and types it.</summary>
+/// <summary>Loading and playing a level, as a player taps and types it.</summary>
 public class PlayTests
 {
 	static GameManager GM { get { return Game.Find<GameManager>(); } }

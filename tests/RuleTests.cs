@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules the jobs rest on, through the example's scene: the game's own public methods on
+/// <summary>The rules of the game, through the example's scene: the game's own public methods on
 /// the objects the scene holds, and typed input.</summary>
 public class RuleTests
 {
